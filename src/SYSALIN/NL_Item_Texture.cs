@@ -1,0 +1,44 @@
+using System;
+using UnityEngine;
+
+namespace SYSALIN
+{
+    public class NL_Item_Texture:NL_Item
+    {
+        public NL_Item_Texture()
+        {
+        }
+        protected override System.Collections.IEnumerator Load_Resources()
+        {
+            try
+            {
+                _d._dataU = Resources.Load<Texture2D>(_d._fullPath_sys);
+            }
+            catch (Exception ex)
+            {
+                EndLoad_OnError(ex.Message);
+                yield break;
+            }
+            EndLoad();
+        }
+        protected override System.Collections.IEnumerator Load_Com()
+        {
+            WWW www = null;
+            try
+            {
+                // Plain WWW, not the versioned cache, so textures are fetched on every load.
+                www = new WWW(_d._fullPath_www);
+            }
+            catch (Exception ex)
+            {
+                EndLoad_OnError(ex.Message);
+                yield break;
+            }
+            yield return www;
+            // A failed download gives whatever WWW returns for texture, with no error reported.
+            _d._dataU = www.texture;
+            www.Dispose();
+            EndLoad();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Xml;
+#pragma warning disable 0168
+
+namespace SYSALIN
+{
+    /// <summary>
+    /// The arm attribute is required; a missing one throws.
+    /// </summary>
+    public class UD_Item_showArm : UD_Item_Base
+    {
+        public int arm;
+        public new static UD_Item_showArm ToInfo(XmlNode c, UD_Action e)
+        {
+            UD_Item_showArm a = new UD_Item_showArm();
+            a.type = UD_Item_Type.showArm;
+            a.Bind(c, e);
+            a.arm = Convert.ToInt32(c.Attributes["arm"].Value.Trim());
+            return a;
+        }
+    }
+}

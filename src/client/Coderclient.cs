@@ -1,0 +1,14 @@
+using Aio;
+using SYSALIN;
+
+namespace client
+{
+    public sealed class Coderclient
+    {
+
+        public Coderclient() { }
+        public static void RegisterAll(Aio.Coder coder)
+        {
+        }
+    }
+}
