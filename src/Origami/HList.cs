@@ -20,7 +20,7 @@ namespace Origami {
             var m = pos.x + (dif >> 1);
             // With two items left the range is narrowed to one, which ends the recursion.
             if (dif == 1) {
-                if (condition(list[m])) {
+                if (condition(list[pos.y])) {
                     pos.x = pos.y;
                 } else {
                     pos.y = pos.x;

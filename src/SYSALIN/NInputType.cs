@@ -1,0 +1,16 @@
+namespace SYSALIN
+{
+    /// <summary>
+    /// 输入检测方式
+    /// </summary>
+    public enum NInputType
+    {
+        Key,
+        KeyDown,
+        KeyUp,
+        Button,
+        ButtonDown,
+        ButtonUp,
+        AxisRaw,
+    }
+}

@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>Each test starts from an empty engine and can run frames and read the log.</summary>
+    public abstract class EngineTest : System.IDisposable
+    {
+        protected readonly List<string> Log = new List<string>();
+
+        protected EngineTest()
+        {
+            EngineLoop.Reset();
+            Application.logMessageReceived += OnLog;
+        }
+
+        void OnLog(string msg, string stack, LogType type) { lock (Log) Log.Add(type + ": " + msg); }
+
+        public virtual void Dispose() { Application.logMessageReceived -= OnLog; }
+
+        protected static void Run(float seconds, float dt = 0.1f)
+        {
+            for (float t = 0; t < seconds - 1e-4f; t += dt) EngineLoop.Step(dt);
+        }
+
+        protected static bool RunUntil(System.Func<bool> done, float maxSeconds = 10f, float dt = 0.05f)
+        {
+            var sw = System.Diagnostics.Stopwatch.StartNew();
+            while (!done())
+            {
+                if (sw.Elapsed.TotalSeconds > maxSeconds) return false;
+                EngineLoop.Step(dt);
+                System.Threading.Thread.Sleep(1);
+            }
+            return true;
+        }
+    }
+}
