@@ -33,9 +33,8 @@ namespace SYSALIN
             }
             catch (System.Exception e)
             {
-                // No yield break here, so after an error EndLoad runs a second time and the item
-                // is recycled twice.
                 EndLoad_OnError(e.Message);
+                yield break;
             }
             EndLoad();
             yield break;
@@ -54,6 +53,7 @@ namespace SYSALIN
                     catch (System.Exception e)
                     {
                         EndLoad_OnError(e.Message);
+                        yield break;
                     }
                     break;
                 default://其它线程加载

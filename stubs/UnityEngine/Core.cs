@@ -80,7 +80,8 @@ namespace UnityEngine
             get { return s_PersistentDataPath ?? Path.Combine(Path.GetTempPath(), "GamePersistent").Replace('\\', '/'); }
             set { s_PersistentDataPath = value; }
         }
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+        /// <summary>Stand-in: the PC player, the desktop branch the code knows, unless a host sets it.</summary>
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
         public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
@@ -90,6 +91,7 @@ namespace UnityEngine
         /// <summary>Stand-in: set once the program asks to quit.</summary>
         public static bool isQuitRequested { get; private set; }
         public static void Quit() { isQuitRequested = true; Debug.Log("Application.Quit"); }
+        internal static void ResetAll() { platform = RuntimePlatform.WindowsPlayer; isQuitRequested = false; }
     }
 
     public enum KeyCode

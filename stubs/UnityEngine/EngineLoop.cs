@@ -43,6 +43,8 @@ namespace UnityEngine
         /// <summary>Drops every object, coroutine and timer, and sets time and input back to the start.</summary>
         public static void Reset()
         {
+            foreach (var g in s_Objects) g.m_Destroyed = true;
+            foreach (var g in s_Objects) g.OnDestroyed();
             s_Objects.Clear();
             s_ToStart.Clear();
             s_Coroutines.Clear();
@@ -51,6 +53,7 @@ namespace UnityEngine
             Time.ResetAll();
             Input.ResetAll();
             Physics.ResetAll();
+            Application.ResetAll();
         }
 
         internal static IEnumerable<GameObject> AllObjects() { return s_Objects.ToArray(); }

@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using MongoDB.Bson.Serialization;
+
+namespace SYSALIN.Tool
+{
+    /// <summary>
+    /// zlib 压缩
+    /// </summary>
+    public class ZZip
+    {
+        public static byte[] CompressByte(byte[] data)
+        {
+            var ms = new MemoryStream();
+            using (var z = new ZLibStream(ms, CompressionLevel.Optimal))
+                z.Write(data, 0, data.Length);
+            return ms.ToArray();
+        }
+
+        public static byte[] DecompressByte(byte[] data)
+        {
+            var ms = new MemoryStream();
+            using (var z = new ZLibStream(new MemoryStream(data), CompressionMode.Decompress))
+                z.CopyTo(ms);
+            return ms.ToArray();
+        }
+    }
+
+    public class ZBase64
+    {
+        public static string ToSys(byte[] data)
+        {
+            return Convert.ToBase64String(data);
+        }
+
+        public static byte[] FromSys(string s)
+        {
+            return Convert.FromBase64String(s);
+        }
+    }
+
+    public class ZBson
+    {
+        public static T ToObject<T>(string json)
+        {
+            return BsonSerializer.Deserialize<T>(json);
+        }
+    }
+}

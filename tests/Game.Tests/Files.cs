@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace Game.Tests
+{
+    /// <summary>Test data written on the fly: a temp Assets folder, small files, zip bundles, and a local HTTP folder server.</summary>
+    static class Files
+    {
+        public static string NewDir()
+        {
+            var d = Path.Combine(Path.GetTempPath(), "gt_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(d);
+            return d.Replace('\\', '/');
+        }
+
+        public static void Write(string path, byte[] data)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, data);
+        }
+
+        public static void Write(string path, string text) { Write(path, Encoding.UTF8.GetBytes(text)); }
+
+        /// <summary>A PNG header of the given size (the stand-in reads only the size).</summary>
+        public static byte[] Png(int w, int h)
+        {
+            var b = new byte[33];
+            new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R' }.CopyTo(b, 0);
+            b[16] = (byte)(w >> 24); b[17] = (byte)(w >> 16); b[18] = (byte)(w >> 8); b[19] = (byte)w;
+            b[20] = (byte)(h >> 24); b[21] = (byte)(h >> 16); b[22] = (byte)(h >> 8); b[23] = (byte)h;
+            return b;
+        }
+
+        public static byte[] Zip(params (string name, byte[] data)[] entries)
+        {
+            var ms = new MemoryStream();
+            using (var z = new ZipArchive(ms, ZipArchiveMode.Create, true))
+                foreach (var e in entries)
+                    using (var s = z.CreateEntry(e.name).Open()) s.Write(e.data, 0, e.data.Length);
+            return ms.ToArray();
+        }
+
+        public static byte[] Utf8(string s) { return Encoding.UTF8.GetBytes(s); }
+
+        /// <summary>Serves a folder over HTTP on 127.0.0.1; returns the base URL ending in '/'.</summary>
+        public static string Serve(string folder, out HttpListener listener)
+        {
+            for (int port = 20000 + new Random().Next(20000); ; port++)
+            {
+                var l = new HttpListener();
+                l.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                try { l.Start(); } catch (HttpListenerException) { continue; }
+                listener = l;
+                Task.Run(() =>
+                {
+                    while (l.IsListening)
+                    {
+                        HttpListenerContext c;
+                        try { c = l.GetContext(); } catch { return; }
+                        var f = Path.Combine(folder, c.Request.Url.AbsolutePath.TrimStart('/'));
+                        if (File.Exists(f)) { var d = File.ReadAllBytes(f); c.Response.OutputStream.Write(d, 0, d.Length); }
+                        else c.Response.StatusCode = 404;
+                        c.Response.Close();
+                    }
+                });
+                return "http://127.0.0.1:" + port + "/";
+            }
+        }
+    }
+}
