@@ -1,0 +1,2 @@
+// Namespaces that the code only imports.
+namespace com.nucleus.gateway { }
