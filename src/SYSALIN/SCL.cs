@@ -74,8 +74,9 @@ namespace SYSALIN
                 fs2 = new MemoryStream(d2);
             }
 
-            // With _useSystemAssm the library is loaded natively and _app receives no assembly.
-            if (_useSystemAssm)
+            // With _useSystemAssm or code model 1 the library is loaded natively and _app receives
+            // no assembly.
+            if (_useSystemAssm || RENNOTIA.NConfig._codeModel == 1)
             {
                 var p1 = fs1.ToArray();
                 if (fs2 == null)

@@ -179,7 +179,6 @@ namespace UnityEngine
             s_Ignore[layer2, layer1] = ignore;
         }
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_Ignore[layer1, layer2]; }
-        internal static void ResetAll() { Array.Clear(s_Ignore, 0, s_Ignore.Length); }
     }
 
     public class Sprite : Object { }
@@ -212,13 +211,20 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
+        public GameObject[] GetRootGameObjects() { return System.Linq.Enumerable.ToArray(EngineLoop.Roots()); }
     }
 
     public static class SceneManager
     {
         static string s_Active = "Boot";
         public static Scene GetActiveScene() { return new Scene { name = s_Active }; }
-        /// <summary>Stand-in: only the active scene's name changes; scene content is the host's part.</summary>
-        public static void LoadScene(string sceneName) { s_Active = sceneName; }
+        /// <summary>Stand-in: a scene is a prefab in Resources whose top-level children become the root objects.</summary>
+        public static void LoadScene(string sceneName)
+        {
+            s_Active = sceneName;
+            var scene = Resources.Load<GameObject>(sceneName);
+            if (scene == null) { Debug.LogError("Scene '" + sceneName + "' couldn't be loaded"); return; }
+            foreach (Transform t in scene.transform) Object.Instantiate(t.gameObject).name = t.name;
+        }
     }
 }

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -43,8 +44,8 @@ namespace UnityEngine
         /// <summary>Drops every object, coroutine and timer, and sets time and input back to the start.</summary>
         public static void Reset()
         {
-            foreach (var g in s_Objects) g.m_Destroyed = true;
-            foreach (var g in s_Objects) g.OnDestroyed();
+            foreach (var g in Roots().ToArray())
+                try { DestroyNow(g); } catch (Exception e) { Debug.LogException(e); }
             s_Objects.Clear();
             s_ToStart.Clear();
             s_Coroutines.Clear();
@@ -52,7 +53,6 @@ namespace UnityEngine
             s_ToDestroy.Clear();
             Time.ResetAll();
             Input.ResetAll();
-            Physics.ResetAll();
             Application.ResetAll();
         }
 

@@ -375,7 +375,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = engine || t.Assembly == typeof(Object).Assembly
-                        || (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false);
+                        || (f.IsPublic && (f.Attributes & FieldAttributes.NotSerialized) == 0) || f.IsDefined(typeof(SerializeField), false);
                     if (!serialized || f.IsInitOnly && !engine) continue;
                     f.SetValue(dst, Remap(f.GetValue(src), map));
                 }

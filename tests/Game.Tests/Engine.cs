@@ -39,3 +39,22 @@ namespace Game.Tests
         }
     }
 }
+
+namespace Game.Tests
+{
+    static class Repo
+    {
+        /// <summary>The repository's root folder (the one holding Game.sln).</summary>
+        public static string Root
+        {
+            get
+            {
+                var d = System.AppContext.BaseDirectory;
+                while (!System.IO.File.Exists(System.IO.Path.Combine(d, "Game.sln"))) d = System.IO.Path.GetDirectoryName(d);
+                return d;
+            }
+        }
+
+        public static string Assets { get { return Root + "/Assets"; } }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Aio
+{
+    /// <summary>
+    /// 连接状态回调
+    /// </summary>
+    public interface ICallback
+    {
+        void OnConnecting();
+        void OnConnected();
+        void OnAbort();
+    }
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using SYSALIN;
+using UnityEngine;
+
+namespace RENNOTIA
+{
+    /// <summary>
+    /// 程序入口：依次执行启动阶段（每个阶段结束时调用 InitEnd_One），然后初始化游戏数据
+    /// </summary>
+    public class NApp : SBaseUI
+    {
+        public static NApp I;
+        public static bool IsDebug = true;
+        public static NTimerG _timerG = new NTimerG();
+
+        public static NTimerG _timer
+        {
+            get { return _timerG; }
+        }
+
+        List<Action> _stages;
+        int _initN;
+
+        public override void Awake()
+        {
+            base.Awake();
+            I = this;
+            NL_Thread.Init();
+            NLayer.Init();
+            _g.AddComponent<NRes_LoadM>();
+        }
+
+        void Start()
+        {
+            Boot();
+        }
+
+        void Boot()
+        {
+            _initN = 0;
+            _stages = new List<Action>
+            {
+                () => _g.AddComponent<SCL>(),
+            };
+            _stages[0]();
+        }
+
+        /// <summary>
+        /// 一个启动阶段结束
+        /// </summary>
+        public void InitEnd_One()
+        {
+            if (_initN >= _stages.Count)
+                return;
+            _initN++;
+            Debug.Log(string.Format("[NApp] 启动阶段 {0}/{1} 完成", _initN, _stages.Count));
+            if (_initN < _stages.Count)
+            {
+                _stages[_initN]();
+                return;
+            }
+            XData0.Init(p => { }, () => Debug.Log("[NApp] XData0.Init 完成"));
+        }
+
+        void Update()
+        {
+            NThread.Update();
+            _timerG.Update();
+            NInputM.Update();
+            for (var e = GEventM.I.RunData_Get(); e != null; e = GEventM.I.RunData_Get())
+            {
+                if (GEventM.I.IsEnableEvent(e._event._owner))
+                    e.Run();
+            }
+        }
+
+        void OnDestroy()
+        {
+            NL_Thread.Dispose();
+            if (I == this)
+                I = null;
+        }
+
+        /// <summary>
+        /// 释放启动阶段生成的内容后重新启动
+        /// </summary>
+        public static void ResetGame(bool isUpdated = false)
+        {
+            Debug.Log("[NApp] 重新启动");
+            MAuto0.Dispose();
+            SCL.Dispose();
+            NGameObj.DestroyCss(I._g, typeof(SCL));
+            _timerG.Clear();
+            GEventM.Dispose();
+            I.Boot();
+        }
+    }
+}

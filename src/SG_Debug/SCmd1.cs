@@ -1,0 +1,9 @@
+namespace SG_Debug
+{
+    /// <summary>
+    /// 发往服务器的命令
+    /// </summary>
+    public class SCmd1
+    {
+    }
+}
