@@ -263,7 +263,7 @@ namespace Origami
             string mPath = RENNOTIA.NPath.GetTxtPath_public();
             NRes.Load_Bytes(mPath, (data) =>
             {
-                data = Tool.ZAScmodel.Log3(data);
+                data = SYSALIN.Tool.ZAScmodel.Log3(data);
                 Aio.OctetsStream os = new Aio.OctetsStream(Aio.Octets.Wrap(data));
                 // Layout: a group count, then per group a name, an entry count and key/value
                 // string pairs.

@@ -41,6 +41,7 @@ namespace RENNOTIA
             _initN = 0;
             _stages = new List<Action>
             {
+                () => Origami.OText.InitDict_public(InitEnd_One),
                 () => _g.AddComponent<SCL>(),
             };
             _stages[0]();

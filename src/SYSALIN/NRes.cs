@@ -31,6 +31,14 @@ namespace SYSALIN
         }
 
         /// <summary>
+        /// 清除已加载资源的记录（文件更新后重新加载）
+        /// </summary>
+        public static void Dispose()
+        {
+            _res.Clear();
+        }
+
+        /// <summary>
         /// 加载，文件不存在时回调的数据为空
         /// </summary>
         public static void Load(string path, NResType type, Action<NL_Info> onEnd)
@@ -111,6 +119,22 @@ namespace SYSALIN
         public static void Load_RItem(string path, Action<GameObject> endFn)
         {
             Load(path, NResType.GameObject, e => endFn(e._dataU as GameObject));
+        }
+
+        /// <summary>
+        /// 按路径加载图集
+        /// </summary>
+        public static void Load_Ico(string path, Action<Origami.OAtlas> endFn)
+        {
+            Load_RItem(path, e => endFn(e == null ? null : e.GetComponent<Origami.OAtlas>()));
+        }
+
+        /// <summary>
+        /// 按名称加载图集（Atlas/名称）
+        /// </summary>
+        public static void Load_Atlas(string atlasName, Action<Origami.OAtlas> endFn)
+        {
+            Load_Ico("Atlas/" + atlasName, endFn);
         }
 
         /// <summary>

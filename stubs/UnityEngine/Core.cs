@@ -51,7 +51,7 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace); }
+        public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace, e.StackTrace); }
     }
 
     public enum RuntimePlatform
@@ -181,11 +181,10 @@ namespace UnityEngine
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_Ignore[layer1, layer2]; }
     }
 
-    public class Sprite : Object { }
-
     public class Renderer : Component
     {
         public bool enabled = true;
+        public int sortingOrder;
     }
 
     public sealed class ParticleSystem : Component
@@ -226,5 +225,29 @@ namespace UnityEngine.SceneManagement
             if (scene == null) { Debug.LogError("Scene '" + sceneName + "' couldn't be loaded"); return; }
             foreach (Transform t in scene.transform) Object.Instantiate(t.gameObject).name = t.name;
         }
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent
+    {
+        readonly List<UnityAction> m_Calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) { m_Calls.Add(call); }
+        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
+        public void RemoveAllListeners() { m_Calls.Clear(); }
+        public void Invoke() { foreach (var c in m_Calls.ToArray()) c(); }
+    }
+
+    public class UnityEvent<T0>
+    {
+        readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
+        public void RemoveAllListeners() { m_Calls.Clear(); }
+        public void Invoke(T0 arg0) { foreach (var c in m_Calls.ToArray()) c(arg0); }
     }
 }

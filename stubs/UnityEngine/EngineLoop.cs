@@ -36,6 +36,7 @@ namespace UnityEngine
             RunCoroutines(false);
             Send("LateUpdate");
             Send("OnGUI");
+            UI.Graphic.RebuildDirty();
             RunCoroutines(true);
             RunDestroys();
             Input.EndFrame();

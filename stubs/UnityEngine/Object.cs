@@ -367,20 +367,27 @@ namespace UnityEngine
             return g;
         }
 
+        /// <summary>Copies the fields the engine would serialize: public or [SerializeField], writable, of a serializable type.</summary>
         static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
         {
-            bool engine = src.GetType().Assembly == typeof(Object).Assembly;
             for (var t = src.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = engine || t.Assembly == typeof(Object).Assembly
-                        || (f.IsPublic && (f.Attributes & FieldAttributes.NotSerialized) == 0) || f.IsDefined(typeof(SerializeField), false);
-                    if (!serialized || f.IsInitOnly && !engine) continue;
+                    if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serializable(f.FieldType)) continue;
                     f.SetValue(dst, Remap(f.GetValue(src), map));
                 }
             }
             if (src is Behaviour b) ((Behaviour)dst).SetEnabledSilently(b.enabled);
+        }
+
+        static bool Serializable(Type t)
+        {
+            if (typeof(Delegate).IsAssignableFrom(t)) return false;
+            if (t.IsArray) return Serializable(t.GetElementType());
+            if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0]);
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+                || t.Assembly == typeof(Object).Assembly || t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         static object Remap(object v, Dictionary<Object, Object> map)

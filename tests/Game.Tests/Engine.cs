@@ -14,6 +14,7 @@ namespace Game.Tests
         protected EngineTest()
         {
             EngineLoop.Reset();
+            SYSALIN.NRes.Dispose();
             Application.logMessageReceived += OnLog;
         }
 

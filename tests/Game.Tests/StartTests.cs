@@ -32,7 +32,7 @@ namespace Game.Tests
         {
             SceneManager.LoadScene("Boot");
             Assert.True(RunUntil(Booted));
-            Assert.Contains("Log: [NApp] 启动阶段 1/1 完成", Log);
+            Assert.Contains("Log: [NApp] 启动阶段 2/2 完成", Log);
             Assert.NotNull(SessionHelper0._cmdFn);
             Assert.DoesNotContain(Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
         }
@@ -47,10 +47,9 @@ namespace Game.Tests
             NApp._timerG.RunDelay(0.1f, e => timers++);
             Log.Clear();
             NApp.ResetGame();
-            Run(0.5f);
             Assert.Null(SCmd0._fn_GetData);
+            Assert.True(RunUntil(Booted));
             Assert.Equal(0, timers);
-            Assert.True(Booted());
             Assert.NotNull(SessionHelper0._cmdFn);
             Assert.Single(NApp.I.GetComponents<SCL>());
         }
@@ -69,6 +68,7 @@ namespace Game.Tests
             var data = Files.NewDir();
             Application.dataPath = data;
             Files.Write(data + "/StreamingAssets/sc/navmesh.ab", File.ReadAllBytes(ScriptDll()));
+            Files.Write(data + "/StreamingAssets/txt/public.bytes", File.ReadAllBytes(Repo.Assets + "/StreamingAssets/txt/public.bytes"));
             NConfig._codeModel = codeModel;
             NApp.IsDebug = isDebug;
             new GameObject("NApp").AddComponent<NApp>();
