@@ -41,10 +41,33 @@ namespace RENNOTIA
             _initN = 0;
             _stages = new List<Action>
             {
+                // SUI.Init ends its stage at once; the next stage loads asynchronously, so the
+                // window manager's hooks are set before anything uses them.
+                () => { SUI.Init(); BindUI(); },
                 () => Origami.OText.InitDict_public(InitEnd_One),
                 () => _g.AddComponent<SCL>(),
             };
             _stages[0]();
+        }
+
+        int _maskN;
+        int _netN;
+
+        /// <summary>
+        /// 窗口管理的遮罩（UIRoot 遮罩层）和网络加载提示，均按次数计
+        /// </summary>
+        void BindUI()
+        {
+            var mask = Origami.UIRoot.I.Root_Mask.Find("mask").gameObject;
+            var net = Origami.UIRoot.I.Root_Net.Find("loadNet").gameObject;
+            _maskN = _netN = 0;
+            mask.SetActive(false);
+            net.SetActive(false);
+            SUI.I.F_MaskOpen = () => mask.SetActive(++_maskN > 0);
+            SUI.I.F_MaskClose = () => mask.SetActive(--_maskN > 0);
+            SUI.I.F_LoadNet_Add = () => net.SetActive(++_netN > 0);
+            SUI.I.F_LoadNet_Rmv = () => net.SetActive(--_netN > 0);
+            SUI.I.F_LoadNet_Clear = () => net.SetActive((_netN = 0) > 0);
         }
 
         /// <summary>
@@ -92,6 +115,12 @@ namespace RENNOTIA
             MAuto0.Dispose();
             SCL.Dispose();
             NGameObj.DestroyCss(I._g, typeof(SCL));
+            if (SUI.I != null)
+            {
+                SUI.I.DestroyOnScence();
+                DestroyImmediate(SUI.I);
+                SUI.Dispose();
+            }
             _timerG.Clear();
             GEventM.Dispose();
             I.Boot();

@@ -38,7 +38,8 @@ namespace RENNOTIA
         }
         private static void Timer_Run(object e)
         {
-            _ioThread.Update();
+            // A tick already running when Dispose clears the group reads null here.
+            _ioThread?.Update();
         }
         /// <summary>
         /// 使用内存线程管理

@@ -227,6 +227,7 @@ namespace RENNOTIA
 
             SUI.I.StartCoroutine(LoadImage(url, () => {
                 Sprite = _dictTemp[_imgUrl];
+                if (onEnd != null) onEnd();
             }));
         }
 

@@ -235,8 +235,9 @@ namespace SYSALIN
             _swCmds.Clear();
             // Everything under the temp root is destroyed except windows marked as not
             // destroyable; non-window children are always removed.
-            foreach (Transform item in Origami.UIRoot.I.Root_Temp)
+            for (var i = Origami.UIRoot.I.Root_Temp.childCount - 1; i >= 0; i--)
             {
+                Transform item = Origami.UIRoot.I.Root_Temp.GetChild(i);
                 SBaseWindow win = item.GetComponent<SBaseWindow>();
                 if (win != null)
                 {

@@ -17,6 +17,15 @@ namespace Game.Tests
             return d.Replace('\\', '/');
         }
 
+        /// <summary>A copy of the repository's Assets folder, for tests that add their own data to it.</summary>
+        public static string CopyAssets()
+        {
+            var d = NewDir();
+            foreach (var f in Directory.GetFiles(Repo.Assets, "*", SearchOption.AllDirectories))
+                Write(Path.Combine(d, Path.GetRelativePath(Repo.Assets, f)), File.ReadAllBytes(f));
+            return d;
+        }
+
         public static void Write(string path, byte[] data)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));

@@ -32,7 +32,7 @@ namespace Game.Tests
         {
             SceneManager.LoadScene("Boot");
             Assert.True(RunUntil(Booted));
-            Assert.Contains("Log: [NApp] 启动阶段 2/2 完成", Log);
+            Assert.Contains("Log: [NApp] 启动阶段 3/3 完成", Log);
             Assert.NotNull(SessionHelper0._cmdFn);
             Assert.DoesNotContain(Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
         }
@@ -60,18 +60,22 @@ namespace Game.Tests
                 .OrderByDescending(File.GetLastWriteTimeUtc).First();
         }
 
+        /// <summary>Boots with the script assembly built from src/SG_Debug in a copy of the data.</summary>
+        internal static void Boot(int codeModel, bool isDebug)
+        {
+            Application.dataPath = Files.CopyAssets();
+            Files.Write(Application.dataPath + "/StreamingAssets/sc/navmesh.ab", File.ReadAllBytes(ScriptDll()));
+            NConfig._codeModel = codeModel;
+            NApp.IsDebug = isDebug;
+            SceneManager.LoadScene("Boot");
+        }
+
         [Theory]
         [InlineData(2, false)]
         [InlineData(1, true)]
         public void The_script_host_loads_the_script_assembly_and_runs_its_init(int codeModel, bool isDebug)
         {
-            var data = Files.NewDir();
-            Application.dataPath = data;
-            Files.Write(data + "/StreamingAssets/sc/navmesh.ab", File.ReadAllBytes(ScriptDll()));
-            Files.Write(data + "/StreamingAssets/txt/public.bytes", File.ReadAllBytes(Repo.Assets + "/StreamingAssets/txt/public.bytes"));
-            NConfig._codeModel = codeModel;
-            NApp.IsDebug = isDebug;
-            new GameObject("NApp").AddComponent<NApp>();
+            Boot(codeModel, isDebug);
             Assert.True(RunUntil(Booted));
             Assert.Equal("SG_Debug", SessionHelper0._cmdFn.Method.DeclaringType.Assembly.GetName().Name);
             Assert.Equal("SG_Debug", SCL.I.GetClass("SG_Debug.Session")?.ReflectionType.Assembly.GetName().Name ?? SCL.I.GetClassAssembly("SG_Debug.Session").Assembly.GetName().Name);
