@@ -91,7 +91,8 @@ namespace Aio
                         _outputBuffer.Clear();
                         _inputSecurity = NullSecurity.Instance;
                         _outputSecurity = NullSecurity.Instance;
-                        _socket.Close();
+                        if (_socket != null)
+                            _socket.Close();
                     }
                     finally
                     {

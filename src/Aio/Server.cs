@@ -168,13 +168,15 @@ namespace Aio
         public void OnAbort()
         {
             _link.Close();
+            // The callback of the link that ended is told, not one set by a later Connect.
+            var callback = _callback;
             Add(() =>
             {
                 Debug.LogError(string.Format("[服务器] 连接退出 {0}:{1}", _link._builder.host, _link._builder.port));
                 CheckReconnect();
-                if (_callback != null)
+                if (callback != null)
                 {
-                    _callback.OnAbort();
+                    callback.OnAbort();
                 }
             });
 

@@ -90,6 +90,8 @@ namespace RENNOTIA
         void Update()
         {
             NThread.Update();
+            Aio.Server.I.ProcessMsg();
+            Aio.Server.I.ProcessConnect();
             _timerG.Update();
             NInputM.Update();
             for (var e = GEventM.I.RunData_Get(); e != null; e = GEventM.I.RunData_Get())
@@ -123,6 +125,7 @@ namespace RENNOTIA
             }
             _timerG.Clear();
             GEventM.Dispose();
+            Aio.Server.I.CloseAll();
             I.Boot();
         }
     }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text;
+using Aio;
 using RENNOTIA;
 using SYSALIN;
 
@@ -22,13 +24,33 @@ namespace SG_Debug
             SW_Ico0._fn_GetIcoPath = name => "Ico/" + name;
             SW_Ico0._fn_GetIcoPathByID = id => "Ico/" + id;
             XData0.F_GetAudioPath = id => id;
+            SCmd0._fn_GetData = SCmd1.GetData;
+            foreach (var id in new[] { SEvent0.Account.E_PlatLogin, SEvent0.Account.E_YiJIELogin, SEvent0.Account.E_QQLogin })
+                GEventM.I.AddEvent(typeof(MAuto), id, OnAccountLogin);
+            Server.I.Connect(NConfig.ServerHost, NConfig.ServerPort, 65536, 65536, 65536, 65536, new NetCallback());
         }
 
         /// <summary>
-        /// 收到的命令：保存会话数据，按命令ID发事件
+        /// 账号登录成功：回复中有账号、令牌和服务器随机数，交换密钥后两个方向都加密
+        /// </summary>
+        static void OnAccountLogin(GEvent e)
+        {
+            if (!e.IsOK)
+                return;
+            var o = e._cmd._o;
+            Session._account = o.UnmarshalString();
+            string token = o.UnmarshalString();
+            byte[] nonce = o.UnmarshalBytes();
+            var nonce2 = LuaHelper.GenKeyExchangeNonceAndSetInOutSecurity(Encoding.UTF8.GetBytes(Session._account), Encoding.UTF8.GetBytes(token), nonce);
+            SCmd1.KeyExchange(nonce2);
+        }
+
+        /// <summary>
+        /// 收到的命令：协议体先是返回码；保存会话数据，按命令ID发事件
         /// </summary>
         static void OnCmd(CmdSender c)
         {
+            c.No = c._o.UnmarshalInt();
             c.LogNetRec();
             Session._data[c.EventID] = c._o;
             GEventM.I.RunEvent(c.EventID, c);

@@ -9,5 +9,6 @@ namespace SG_Debug
     public class Session
     {
         public static Dictionary<int, OctetsStream> _data = new Dictionary<int, OctetsStream>();
+        public static string _account;
     }
 }

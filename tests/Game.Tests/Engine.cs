@@ -15,6 +15,9 @@ namespace Game.Tests
         {
             EngineLoop.Reset();
             SYSALIN.NRes.Dispose();
+            Aio.Server.I.CloseAll();
+            Aio.Server.I.ProcessMsg();
+            SYSALIN.GEventM.Dispose();
             Application.logMessageReceived += OnLog;
         }
 

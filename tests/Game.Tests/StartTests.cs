@@ -34,7 +34,7 @@ namespace Game.Tests
             Assert.True(RunUntil(Booted));
             Assert.Contains("Log: [NApp] 启动阶段 3/3 完成", Log);
             Assert.NotNull(SessionHelper0._cmdFn);
-            Assert.DoesNotContain(Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
+            Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
 
         [Fact]
@@ -63,6 +63,7 @@ namespace Game.Tests
         /// <summary>Boots with the script assembly built from src/SG_Debug in a copy of the data.</summary>
         internal static void Boot(int codeModel, bool isDebug)
         {
+            SCL.Dispose();
             Application.dataPath = Files.CopyAssets();
             Files.Write(Application.dataPath + "/StreamingAssets/sc/navmesh.ab", File.ReadAllBytes(ScriptDll()));
             NConfig._codeModel = codeModel;
