@@ -45,6 +45,7 @@ namespace RENNOTIA
                 // window manager's hooks are set before anything uses them.
                 () => { SUI.Init(); BindUI(); },
                 () => Origami.OText.InitDict_public(InitEnd_One),
+                NWUpdateCheck.Show,
                 () => _g.AddComponent<SCL>(),
             };
             _stages[0]();
@@ -109,11 +110,17 @@ namespace RENNOTIA
         }
 
         /// <summary>
-        /// 释放启动阶段生成的内容后重新启动
+        /// 释放启动阶段生成的内容后重新启动；isUpdated 时文件已更新，已加载的资源一并清除
         /// </summary>
         public static void ResetGame(bool isUpdated = false)
         {
             Debug.Log("[NApp] 重新启动");
+            NUpdate.Dispose();
+            NWUpdateCheck.Dispose();
+            NWUpdateSelect.Dispose();
+            NWUpdateStart.Dispose();
+            if (isUpdated)
+                NRes.Dispose();
             MAuto0.Dispose();
             SCL.Dispose();
             NGameObj.DestroyCss(I._g, typeof(SCL));

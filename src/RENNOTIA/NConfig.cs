@@ -13,6 +13,7 @@ namespace RENNOTIA
         /// 0 单位数据为散文件，其它为AB包
         /// </summary>
         public static int AB_Unit = 0;
+        public static SYSALIN.CsVer _ver;
         public static string _channel = string.Empty;
         /// <summary>
         /// 更新服务器信息地址

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
-using CG.IO;
-using CG.Tool;
+using SYSALIN.IO;
+using SYSALIN.Tool;
 using RENNOTIA;
 using UnityEngine;
 
@@ -24,9 +24,8 @@ namespace SYSALIN
 
         public CsVer(string ver)
         {
-            // Only _ver is trimmed; the parts are split from the untrimmed string.
             _ver = ver.Trim();
-            var s = ver.Split('.');
+            var s = _ver.Split('.');
             if (s.Length != 3) return;
             _v1 = s[0];
             _v2 = s[1];

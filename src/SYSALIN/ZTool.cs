@@ -48,3 +48,25 @@ namespace SYSALIN.Tool
         }
     }
 }
+
+namespace SYSALIN.Tool
+{
+    public class ZlibCompress
+    {
+        public static byte[] DecompressBytes(byte[] data)
+        {
+            return ZZip.DecompressByte(data);
+        }
+    }
+
+    public class ZEncrypt
+    {
+        /// <summary>
+        /// 小写十六进制
+        /// </summary>
+        public static string MD5(byte[] data)
+        {
+            return Convert.ToHexString(System.Security.Cryptography.MD5.HashData(data)).ToLowerInvariant();
+        }
+    }
+}

@@ -15,6 +15,8 @@ namespace GameServerStandIn
             }
             var game = new GameServer(int.Parse(args[0]));
             Console.WriteLine("game server on 127.0.0.1:" + game.Port);
+            if (args.Length >= 3)
+                Console.WriteLine("update server on " + new UpdateServer(int.Parse(args[1]), args[2]).Url + " serving " + args[2]);
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }

@@ -91,8 +91,14 @@ namespace UnityEngine
         /// <summary>Stand-in: set once the program asks to quit.</summary>
         public static bool isQuitRequested { get; private set; }
         public static void Quit() { isQuitRequested = true; Debug.Log("Application.Quit"); }
-        internal static void ResetAll() { platform = RuntimePlatform.WindowsPlayer; isQuitRequested = false; }
+        /// <summary>Stand-in: the URL is logged, as no browser opens here.</summary>
+        public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+        /// <summary>Stand-in: settable, by default reachable over the local network.</summary>
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        internal static void ResetAll() { platform = RuntimePlatform.WindowsPlayer; isQuitRequested = false; internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
     }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public enum KeyCode
     {
@@ -249,5 +255,44 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
         public void RemoveAllListeners() { m_Calls.Clear(); }
         public void Invoke(T0 arg0) { foreach (var c in m_Calls.ToArray()) c(arg0); }
+    }
+}
+
+namespace UnityEngine.Networking
+{
+    public class DownloadHandler
+    {
+        internal byte[] m_Data;
+        public byte[] data { get { return m_Data; } }
+        public string text { get { return System.Text.Encoding.UTF8.GetString(m_Data ?? new byte[0]); } }
+    }
+
+    public class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        internal System.Threading.Tasks.Task m_Task;
+        public override bool isDone { get { return m_Task.IsCompleted; } }
+    }
+
+    /// <summary>A real GET with HttpClient (or a file:// read).</summary>
+    public class UnityWebRequest : IDisposable
+    {
+        public string url { get; }
+        public int timeout;
+        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
+        public string error { get; private set; }
+        public bool isDone { get; private set; }
+        UnityWebRequest(string url) { this.url = url; }
+        public static UnityWebRequest Get(string url) { return new UnityWebRequest(url); }
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            var t = WWW.Get(url, timeout).ContinueWith(r =>
+            {
+                if (r.Status == System.Threading.Tasks.TaskStatus.RanToCompletion) downloadHandler.m_Data = r.Result;
+                else error = r.Exception == null ? "Request timeout" : r.Exception.GetBaseException().Message;
+                isDone = true;
+            });
+            return new UnityWebRequestAsyncOperation { m_Task = t };
+        }
+        public void Dispose() { }
     }
 }

@@ -18,6 +18,7 @@ namespace Game.Tests
             Aio.Server.I.CloseAll();
             Aio.Server.I.ProcessMsg();
             SYSALIN.GEventM.Dispose();
+            RENNOTIA.NConfig.ServerUrl = Repo.Update.Url + "serverInfo.txt";
             Application.logMessageReceived += OnLog;
         }
 
@@ -60,5 +61,22 @@ namespace Game.Tests
         }
 
         public static string Assets { get { return Root + "/Assets"; } }
+
+        static GameServerStandIn.UpdateServer s_Update;
+
+        /// <summary>An update server whose version is the packaged one, so the update check ends at once.</summary>
+        public static GameServerStandIn.UpdateServer Update
+        {
+            get
+            {
+                if (s_Update == null)
+                {
+                    var d = Files.NewDir();
+                    s_Update = new GameServerStandIn.UpdateServer(0, d);
+                    Files.Write(d + "/serverInfo.txt", "ver=" + System.IO.File.ReadAllText(Assets + "/StreamingAssets/verID.txt") + "\nurl=" + s_Update.Url + "res/\n");
+                }
+                return s_Update;
+            }
+        }
     }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
-using System.Net;
 using System.Text;
-using System.Threading.Tasks;
 
 namespace Game.Tests
 {
@@ -54,30 +52,5 @@ namespace Game.Tests
         }
 
         public static byte[] Utf8(string s) { return Encoding.UTF8.GetBytes(s); }
-
-        /// <summary>Serves a folder over HTTP on 127.0.0.1; returns the base URL ending in '/'.</summary>
-        public static string Serve(string folder, out HttpListener listener)
-        {
-            for (int port = 20000 + new Random().Next(20000); ; port++)
-            {
-                var l = new HttpListener();
-                l.Prefixes.Add("http://127.0.0.1:" + port + "/");
-                try { l.Start(); } catch (HttpListenerException) { continue; }
-                listener = l;
-                Task.Run(() =>
-                {
-                    while (l.IsListening)
-                    {
-                        HttpListenerContext c;
-                        try { c = l.GetContext(); } catch { return; }
-                        var f = Path.Combine(folder, c.Request.Url.AbsolutePath.TrimStart('/'));
-                        if (File.Exists(f)) { var d = File.ReadAllBytes(f); c.Response.OutputStream.Write(d, 0, d.Length); }
-                        else c.Response.StatusCode = 404;
-                        c.Response.Close();
-                    }
-                });
-                return "http://127.0.0.1:" + port + "/";
-            }
-        }
     }
 }

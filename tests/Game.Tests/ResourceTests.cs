@@ -96,14 +96,15 @@ namespace Game.Tests
             Assert.Single(s);
             Check(kind, s[0], true);
             if (kind == "ab") return;
-            var url = Files.Serve(_data + "/StreamingAssets", out HttpListener l);
+            var srv = new GameServerStandIn.UpdateServer(0, _data + "/StreamingAssets");
+            var url = srv.Url;
             try
             {
                 var h = LoadAll(kind, url + StreamFile[kind]);
                 Assert.Single(h);
                 Check(kind, h[0], true);
             }
-            finally { l.Stop(); }
+            finally { srv.Stop(); }
         }
 
         [Fact]

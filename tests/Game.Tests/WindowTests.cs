@@ -157,7 +157,8 @@ namespace Game.Tests
             Files.Write(assets + "/Resources/Img/Icon.png", Files.Png(5, 6));
             var web = Files.NewDir();
             Files.Write(web + "/head.png", Files.Png(7, 9));
-            var url = Files.Serve(web, out HttpListener l) + "head.png";
+            var srv = new GameServerStandIn.UpdateServer(0, web);
+            var url = srv.Url + "head.png";
             try
             {
                 Boot();
@@ -186,7 +187,7 @@ namespace Game.Tests
                 ico.IsGray = false;
                 Assert.Equal("UI/Default", g.GetComponent<OImage>().material.shader.name);
             }
-            finally { l.Stop(); }
+            finally { srv.Stop(); }
         }
 
         [Fact]

@@ -1,0 +1,149 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using GameServerStandIn;
+using Origami;
+using RENNOTIA;
+using SYSALIN;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class UpdateTests : EngineTest
+    {
+        readonly string _www = Files.NewDir();
+        UpdateServer _server;
+
+        public UpdateTests()
+        {
+            Application.dataPath = Repo.Assets;
+            Application.persistentDataPath = Files.NewDir();
+        }
+
+        public override void Dispose()
+        {
+            _server?.Stop();
+            base.Dispose();
+        }
+
+        void Serve(string ver)
+        {
+            _server = new UpdateServer(0, _www);
+            Files.Write(_www + "/serverInfo.txt", "ver=" + ver + "\nurl=" + _server.Url + "res/\napk=" + _server.Url + "game.apk\n");
+            NConfig.ServerUrl = _server.Url + "serverInfo.txt";
+        }
+
+        /// <summary>Puts a file into a version folder and lists it in that version's zlib-packed verData.bytes.</summary>
+        void Publish(string ver, params (string path, byte[] data)[] files)
+        {
+            var lines = files.Select(f => f.path + "|" + f.data.Length + "|" + SYSALIN.Tool.ZEncrypt.MD5(f.data));
+            foreach (var f in files) Files.Write(_www + "/res/" + ver + "/" + f.path, f.data);
+            var ms = new MemoryStream();
+            using (var z = new ZLibStream(ms, CompressionLevel.Optimal)) { var b = Files.Utf8(string.Join("\n", lines)); z.Write(b, 0, b.Length); }
+            Files.Write(_www + "/res/" + ver + "/verData.bytes", ms.ToArray());
+        }
+
+        bool Booted() { lock (Log) return Log.Contains("Log: [NApp] XData0.Init 完成"); }
+
+        [Fact]
+        public void The_same_version_ends_the_update_stage()
+        {
+            Serve("1.0.0");
+            SceneManager.LoadScene("Boot");
+            Assert.True(RunUntil(Booted));
+            Assert.Null(NWUpdateCheck.I);
+            Assert.Equal("1.0.0", NConfig._ver._ver);
+        }
+
+        [Fact]
+        public void A_new_major_version_shows_the_tip_whose_OK_opens_the_new_package()
+        {
+            Serve("2.0.0");
+            SceneManager.LoadScene("Boot");
+            Assert.True(RunUntil(() => NWConfirm_Tip.I != null && NWConfirm_Tip.I._g.activeSelf));
+            Assert.Equal("发现新版本，请下载安装新的安装包", NWConfirm_Tip.I._lblTip.Text);
+            Assert.False(NWConfirm_Tip.I._btnClose.Active);
+            EventSystem.Click(NWConfirm_Tip.I._btnCheck._g);
+            Assert.Contains("Log: Application.OpenURL: " + _server.Url + "game.apk", Log);
+            Run(0.5f);
+            Assert.False(Booted());
+        }
+
+        [Fact]
+        public void A_newer_minor_version_downloads_the_changed_files_and_restarts()
+        {
+            Serve("1.0.1");
+            var jpg = Enumerable.Repeat((byte)7, 3000).ToArray();
+            Publish("1.0.1", ("verID.txt", Files.Utf8("1.0.1")), ("Img/Bg/LoginBg.jpg", jpg),
+                ("txt/public.bytes", File.ReadAllBytes(Repo.Assets + "/StreamingAssets/txt/public.bytes")));
+            SceneManager.LoadScene("Boot");
+            Assert.True(RunUntil(() => NWUpdateStart.I != null));
+            Assert.Equal(2, NUpdate._updateNormal._nT);
+            Assert.Equal(3005, NUpdate._updateNormal._sizeT);
+            var w = NWUpdateStart.I;
+            Assert.True(RunUntil(() => w._lblNumDes.Text == "2/2"));
+            Assert.Equal("0.00/0.00 MB", w._lblSize.Text);
+            Assert.True(RunUntil(() => Log.Contains("Log: [NApp] 重新启动")));
+            Assert.Equal(1f, w._barP.Value);
+            Assert.True(RunUntil(Booted));
+            Assert.Equal("1.0.1", File.ReadAllText(Application.persistentDataPath + "/verID.txt"));
+            Assert.Equal(jpg, File.ReadAllBytes(Application.persistentDataPath + "/Img/Bg/LoginBg.jpg"));
+            Assert.False(File.Exists(Application.persistentDataPath + "/txt/public.bytes"));
+            Assert.False(Directory.Exists(NUpdate.GetDownloadDir()));
+            Assert.Equal("1.0.1", NConfig._ver._ver);
+        }
+
+        [Fact]
+        public void No_network_shows_the_retry_tip_until_the_server_answers()
+        {
+            NConfig.ServerUrl = "http://127.0.0.1:1/serverInfo.txt";
+            SceneManager.LoadScene("Boot");
+            Assert.True(RunUntil(() => NWConfirm_Tip.I != null && NWConfirm_Tip.I._g.activeSelf));
+            Assert.Equal("网络连接失败，请检查网络后重试", NWConfirm_Tip.I._lblTip.Text);
+            Serve("1.0.0");
+            EventSystem.Click(NWConfirm_Tip.I._btnCheck._g);
+            Assert.True(RunUntil(Booted));
+        }
+
+        [Fact]
+        public void UI_Bar0_animates_its_value_with_PlayTo()
+        {
+            var g = new GameObject("bar", typeof(RectTransform), typeof(OSlider));
+            var bar = new UI_Bar0(g);
+            var seen = new System.Collections.Generic.List<float>();
+            bar.OnValueChange.Add(seen.Add);
+            bool done = false;
+            bar.PlayTo(0.8f, 1f, () => done = true);
+            Run(0.5f);
+            Assert.InRange(bar.Value, 0.3f, 0.8f);
+            Run(0.6f);
+            Assert.True(done);
+            Assert.Equal(0.8f, bar.Value, 3);
+            Assert.True(seen.Count > 2);
+        }
+
+        [Fact]
+        public void The_part_package_flags_follow_verPart_txt()
+        {
+            NUpdate._verPart = 0;
+            Files.Write(Application.persistentDataPath + "/verPart.txt", "2");
+            new GameObject("NApp").AddComponent<NRes_LoadM>();
+            bool read = false;
+            NUpdate.CheckUpdatePart(() => read = true);
+            Assert.True(RunUntil(() => read));
+            Assert.True(NUpdate.GoToUpdatePart_Check());
+            NUpdate._isStartUpdatePart = true;
+            Assert.True(NUpdate.IsUpdatePart());
+            NUpdate.UpdatePartEnd();
+            Assert.Equal(-1, NUpdate._verPart);
+            Assert.Equal("-1", File.ReadAllText(Application.persistentDataPath + "/verPart.txt"));
+            Assert.False(NUpdate.IsUpdatePart());
+            NUpdate._isStartUpdatePart = false;
+            var v = new CsVer("1.2.3\r\n");
+            Assert.Equal(("3", 3, "1.2.0"), (v._v3, v._n3, v.GetVer0()));
+        }
+    }
+}
