@@ -45,6 +45,7 @@ namespace RENNOTIA
                 // window manager's hooks are set before anything uses them.
                 () => { SUI.Init(); BindUI(); },
                 () => Origami.OText.InitDict_public(InitEnd_One),
+                GameSDK.Init,
                 NWUpdateCheck.Show,
                 () => _g.AddComponent<SCL>(),
             };
@@ -85,7 +86,11 @@ namespace RENNOTIA
                 _stages[_initN]();
                 return;
             }
-            XData0.Init(p => { }, () => Debug.Log("[NApp] XData0.Init 完成"));
+            XData0.Init(p => { }, () =>
+            {
+                Debug.Log("[NApp] XData0.Init 完成");
+                NWLogin_Bg.Show(NSDK0.Login);
+            });
         }
 
         void Update()
@@ -124,6 +129,8 @@ namespace RENNOTIA
             MAuto0.Dispose();
             SCL.Dispose();
             NGameObj.DestroyCss(I._g, typeof(SCL));
+            NGameObj.DestroyCss(I._g, typeof(GameSDK));
+            NWLogin_Bg.Dispose();
             if (SUI.I != null)
             {
                 SUI.I.DestroyOnScence();

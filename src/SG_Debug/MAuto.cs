@@ -27,11 +27,37 @@ namespace SG_Debug
             SCmd0._fn_GetData = SCmd1.GetData;
             foreach (var id in new[] { SEvent0.Account.E_PlatLogin, SEvent0.Account.E_YiJIELogin, SEvent0.Account.E_QQLogin })
                 GEventM.I.AddEvent(typeof(MAuto), id, OnAccountLogin);
-            Server.I.Connect(NConfig.ServerHost, NConfig.ServerPort, 65536, 65536, 65536, 65536, new NetCallback());
+            GEventM.I.AddEvent(typeof(MAuto), SEvent0.Player.E_AreaLogin, OnAreaLogin);
+            GEventM.I.AddEvent(typeof(MAuto), SEvent0.Other.E_Loading, OnLoading);
+            NSDK0.onLoginSuccess = OnSdkLogin;
+            NSDK0.onSwitchAccountSuccess = OnSdkLogin;
+            Server.I.Connect(NConfig.ServerHost, NConfig.ServerPort, 65536, 65536, 65536, 65536, _net = new NetCallback());
+        }
+
+        static NetCallback _net;
+
+        /// <summary>
+        /// SDK 登录成功：用渠道账号登录游戏服务器
+        /// </summary>
+        static void OnSdkLogin(QSDK.UserInfo u)
+        {
+            _net.RunConnected(() => SCmd0.Account.PlatLogin(GameSDK._platID, NSDK0.ChannelName(), NSDK0.GetConfigValue("appId"), u.uid, u.token, GameSDKImp.IMEI));
+        }
+
+        static void OnAreaLogin(GEvent e)
+        {
+            if (e.IsOK)
+                SCmd0.Other.Loading(new List<int>());
+        }
+
+        static void OnLoading(GEvent e)
+        {
+            if (e.IsOK)
+                UnityEngine.Debug.Log("[SG] 登录完成：" + Session._account);
         }
 
         /// <summary>
-        /// 账号登录成功：回复中有账号、令牌和服务器随机数，交换密钥后两个方向都加密
+        /// 账号登录成功：回复中有账号、令牌和服务器随机数，交换密钥后两个方向都加密，再登录区服
         /// </summary>
         static void OnAccountLogin(GEvent e)
         {
@@ -43,6 +69,7 @@ namespace SG_Debug
             byte[] nonce = o.UnmarshalBytes();
             var nonce2 = LuaHelper.GenKeyExchangeNonceAndSetInOutSecurity(Encoding.UTF8.GetBytes(Session._account), Encoding.UTF8.GetBytes(token), nonce);
             SCmd1.KeyExchange(nonce2);
+            SCmd0.Player.AreaLogin(Session._account, Guid.NewGuid().ToString("N"), "1");
         }
 
         /// <summary>

@@ -10,6 +10,19 @@ namespace SG_Debug
     /// </summary>
     public class NetCallback : ICallback
     {
+        System.Action _onConnected;
+
+        /// <summary>
+        /// 已连接时立即执行，否则连接后执行
+        /// </summary>
+        public void RunConnected(System.Action ac)
+        {
+            if (Server.I.Connected)
+                ac();
+            else
+                _onConnected = ac;
+        }
+
         public void OnConnecting()
         {
         }
@@ -17,6 +30,10 @@ namespace SG_Debug
         public void OnConnected()
         {
             Debug.Log("[SG] 已连接服务器");
+            var ac = _onConnected;
+            _onConnected = null;
+            if (ac != null)
+                ac();
         }
 
         public void OnAbort()

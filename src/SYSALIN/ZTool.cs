@@ -57,6 +57,14 @@ namespace SYSALIN.Tool
         {
             return ZZip.DecompressByte(data);
         }
+
+        /// <summary>
+        /// Base64 的 zlib 数据解成 UTF-8 文本
+        /// </summary>
+        public static string DecompressStringSys(string packed)
+        {
+            return System.Text.Encoding.UTF8.GetString(ZZip.DecompressByte(ZBase64.FromSys(packed)));
+        }
     }
 
     public class ZEncrypt

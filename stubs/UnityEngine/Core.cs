@@ -296,3 +296,63 @@ namespace UnityEngine.Networking
         public void Dispose() { }
     }
 }
+
+namespace UnityEngine
+{
+    public static class SystemInfo
+    {
+        /// <summary>Stand-in: a stable id made from the machine's name.</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                var h = System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName));
+                return Convert.ToHexString(h).ToLowerInvariant();
+            }
+        }
+    }
+
+    public class AndroidJavaObject
+    {
+        internal AndroidJavaObject() { }
+        public void Call(string methodName, params object[] args) { Call<object>(methodName, args); }
+        public virtual T Call<T>(string methodName, params object[] args) { throw new Exception("no method " + methodName); }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        readonly string m_Name;
+        public AndroidJavaClass(string className) { m_Name = className; }
+        public T GetStatic<T>(string fieldName)
+        {
+            if (m_Name == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity") return (T)(object)new StandInActivity();
+            throw new Exception("no field " + m_Name + "." + fieldName);
+        }
+    }
+
+    /// <summary>Stand-in for the game's Android activity: each method does what its name says, in memory or in the log.</summary>
+    class StandInActivity : AndroidJavaObject
+    {
+        static string s_Clipboard = string.Empty;
+
+        public override T Call<T>(string methodName, params object[] args)
+        {
+            object r = null;
+            switch (methodName)
+            {
+                case "GetIMEI": r = SystemInfo.deviceUniqueIdentifier; break;
+                case "copyTextToClipboard": s_Clipboard = (string)args[0]; r = 1; break;
+                case "getTextFromClipboard": r = s_Clipboard; break;
+                case "ShowToast": Debug.Log("[Toast] " + args[0]); break;
+                case "OpenUrl": Debug.Log("[OpenUrl] " + args[0]); break;
+                case "HideBottomMenu":
+                case "ClickHome":
+                case "Run": Debug.Log("[Activity] " + methodName + " " + string.Join(" ", args)); break;
+                case "RunN": Debug.Log("[Activity] " + methodName + " " + string.Join(" ", args)); r = 0; break;
+                case "RunS": Debug.Log("[Activity] " + methodName + " " + string.Join(" ", args)); r = string.Empty; break;
+                default: throw new Exception("no method " + methodName);
+            }
+            return r == null ? default(T) : (T)r;
+        }
+    }
+}

@@ -31,10 +31,11 @@ namespace Game.Tests
             base.Dispose();
         }
 
+        /// <summary>Boots; the SDK login then runs the account login, the key exchange, the area login and loading.</summary>
         void Boot()
         {
             SceneManager.LoadScene("Boot");
-            Assert.True(RunUntil(() => Server.I.Connected && NApp.I != null && Log.Contains("Log: [NApp] XData0.Init 完成")));
+            Assert.True(RunUntil(() => { lock (Log) return Log.Contains("Log: [SG] 登录完成：u_10001"); }));
         }
 
         GEvent Wait(int id)
@@ -78,12 +79,10 @@ namespace Game.Tests
         public void After_the_key_exchange_both_directions_are_encrypted_and_replies_still_arrive()
         {
             Boot();
-            SCmd0.Account.PlatLogin(1, "sdk", "app", "sid9", "sess", "imei");
-            Assert.True(Wait(SEvent0.Account.E_PlatLogin).IsOK);
-            Assert.True(RunUntil(() => _server.Clients.Any(c => c.SecureIn && c.SecureOut)));
-            SCmd0.Player.AreaLogin("u_sid9", "r", "1");
+            Assert.True(_server.Clients.Single().SecureIn && _server.Clients.Single().SecureOut);
+            SCmd0.Player.AreaLogin("u_10001", "r", "1");
             var e = Wait(SEvent0.Player.E_AreaLogin);
-            Assert.Equal("u_sid9", e._cmd._o.UnmarshalString());
+            Assert.Equal("u_10001", e._cmd._o.UnmarshalString());
             SCmd0.Account.LastMsg(new List<int>());
             var m = Wait(1102)._cmd._o;
             int n = m.UnmarshalSize();

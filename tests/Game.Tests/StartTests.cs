@@ -32,7 +32,7 @@ namespace Game.Tests
         {
             SceneManager.LoadScene("Boot");
             Assert.True(RunUntil(Booted));
-            Assert.Contains("Log: [NApp] 启动阶段 4/4 完成", Log);
+            Assert.Contains("Log: [NApp] 启动阶段 5/5 完成", Log);
             Assert.NotNull(SessionHelper0._cmdFn);
             Assert.DoesNotContain(Log, l => l.StartsWith("Exception"));
         }
