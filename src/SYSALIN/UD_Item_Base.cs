@@ -151,7 +151,7 @@ namespace SYSALIN
                 hitSound = c.Attributes["hitSound"].Value.Trim();
             }
             // Child nodes become nested entries; this replaces the list on every Bind.
-            _ex = UD_Action.ToInfo1s(c, null);
+            _ex = UD_Action.ToInfo1s(c, e);
         }
     }
 }

@@ -32,6 +32,7 @@ namespace UnityEngine
             Send("FixedUpdate");
             RunStarts();
             Send("Update");
+            Animator.UpdateAll(Time.deltaTime);
             RunInvokes();
             RunCoroutines(false);
             Send("LateUpdate");
