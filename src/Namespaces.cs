@@ -1,2 +1,3 @@
 // Namespaces that the code only imports.
 namespace com.nucleus.gateway { }
+namespace ZQTools { }

@@ -47,6 +47,11 @@ namespace SYSALIN {
       _t = transform;
       _g = gameObject;
       _data = ud;
+      // Each action gets its end markers once, and its clip the start and end events.
+      foreach (var ac in ud._data.Values) {
+        if (!ac.IsInitDatas) { ac.InitDatas(); }
+        UD_Clip.Get(ac, c => { });
+      }
       
       // Order matters: Init_Move reads _g set above, and _ua.Init_Play and NUnitHit need the
       // animator and collider created first.
@@ -242,10 +247,7 @@ namespace SYSALIN {
 
     #region  ---------------------碰撞体 位置相关-----------------------------------
     public Transform _box;
-    /// <summary>
-    /// Always null, so every CC_Move call and every hit reaction that checks _cc depends on this.
-    /// </summary>
-    public CharacterController _cc { get { return null; } }
+    public CharacterController _cc { get { return GetComponent<CharacterController>(); } }
     public CapsuleCollider _cap;
     public Transform _hud;
     public bool IsMoving { get { return _move.IsMoving_Auto; } }
@@ -364,10 +366,11 @@ namespace SYSALIN {
       UpdateByNet();
     }
     /// <summary>
-    /// Animator logic runs on the fixed step, matching the fixedDeltaTime-based hit movement.
+    /// Animator logic and the hit movement run on the fixed step.
     /// </summary>
     private void FixedUpdate() {
       _ua.Update_UA();
+      _hit.UpdateMy();
     }
 
     public List<Action> _updateByNet = new List<Action>();

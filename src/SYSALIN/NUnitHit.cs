@@ -214,8 +214,8 @@ namespace SYSALIN
       _u = u;
     }
     public void Clear() {
+      if (_iTween != null) { _iTween.Stop(); }
       Sky_End();
-      _iTween.Stop();
     }
     public void HitFly(NUnitBase aUnit,UD_Item_Base d) {
       if (_u._isStop) { return; }

@@ -187,11 +187,6 @@ namespace UnityEngine
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_Ignore[layer1, layer2]; }
     }
 
-    public class Renderer : Component
-    {
-        public bool enabled = true;
-        public int sortingOrder;
-    }
 
     public sealed class ParticleSystem : Component
     {

@@ -16,6 +16,7 @@ namespace UnityEngine
         static readonly List<Invocation> s_Invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, float>> s_ToDestroy = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+        static float s_FixedLeft;
 
         class Invocation
         {
@@ -24,15 +25,21 @@ namespace UnityEngine
             public float time, repeat;
         }
 
-        /// <summary>Runs one frame: FixedUpdate, Update, invokes, coroutines, LateUpdate, OnGUI, end of frame.</summary>
+        /// <summary>Runs one frame: FixedUpdate and physics once per fixed step in deltaTime, Update, animators and
+        /// nav agents, invokes, coroutines, LateUpdate, OnGUI, UI rebuilds, end of frame.</summary>
         public static void Step(float deltaTime)
         {
             Time.Advance(deltaTime);
             RunStarts();
-            Send("FixedUpdate");
+            for (s_FixedLeft += deltaTime; s_FixedLeft >= Time.fixedDeltaTime - 1e-6f; s_FixedLeft -= Time.fixedDeltaTime)
+            {
+                Send("FixedUpdate");
+                Physics.Step(Time.fixedDeltaTime);
+            }
             RunStarts();
             Send("Update");
             Animator.UpdateAll(Time.deltaTime);
+            AI.NavMeshAgent.UpdateAll(Time.deltaTime);
             RunInvokes();
             RunCoroutines(false);
             Send("LateUpdate");
@@ -53,6 +60,7 @@ namespace UnityEngine
             s_Coroutines.Clear();
             s_Invokes.Clear();
             s_ToDestroy.Clear();
+            s_FixedLeft = 0;
             Time.ResetAll();
             Input.ResetAll();
             Application.ResetAll();

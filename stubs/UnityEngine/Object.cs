@@ -233,12 +233,14 @@ namespace UnityEngine
             {
                 if (m_Enabled == value) return;
                 m_Enabled = value;
+                OnSetEnabled(value);
                 if (this is MonoBehaviour mb && m_GameObject != null && m_GameObject.InScene && m_GameObject.activeInHierarchy)
                     EngineLoop.EnabledChanged(mb, value);
             }
         }
         public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject.activeInHierarchy; } }
         internal void SetEnabledSilently(bool v) { m_Enabled = v; }
+        internal virtual void OnSetEnabled(bool on) { }
     }
 
     public class MonoBehaviour : Behaviour

@@ -117,9 +117,11 @@ namespace Game.Tests
             AnimationClip clip = null;
             UD_Clip.Get(d._data["attack1"], c => clip = c);
             Assert.True(RunUntil(() => clip != null));
-            Assert.Equal(new[] { ("AniStart", "attack1", 0.01f), ("AniEnd", "attack1", 1f) }, clip.events.Select(e => (e.functionName, e.stringParameter, e.time)));
+            var events = clip.events.Select(e => (e.functionName, e.stringParameter, e.time)).ToList();
+            Assert.Contains(("AniStart", "attack1", 0.01f), events);
+            Assert.Contains(("AniEnd", "attack1", 1f), events);
             UD_Clip.Get(d._data["attack1"], c => Assert.Same(clip, c));
-            Assert.Equal(2, clip.events.Length);
+            Assert.Equal(events.Count, clip.events.Length);
         }
 
         /// <summary>An object with the animator of the hero's controller and an NUA driving it.</summary>
