@@ -220,12 +220,12 @@ namespace SYSALIN
 		{
 			if (!HasClickToVertigo) return;
 			if (_isVertigo) return;
-			// The first tap opens a 60 second window; taps after it closes do nothing, because
-			// _timer only resets on reaching _touchMax.
-			if (_timer == 0)
+			// The first tap, or the first after the window has closed, opens a new 60 second window.
+			if (_timer <= Time.time)
 			{
 				//第一次点击触发计时器
 				_timer = Time.time + _timeGap;
+				_touchCount = 0;
 			}
 			if (_timer > Time.time)
 			{

@@ -52,6 +52,11 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 p) { var v = WorldToViewportPoint(p); return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
         public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
         public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z); }
+        public Ray ScreenPointToRay(Vector3 s)
+        {
+            var near = ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane));
+            return new Ray(near, orthographic ? transform.forward : near - transform.position);
+        }
     }
 
     public static class RectTransformUtility
