@@ -87,8 +87,21 @@ namespace SYSALIN
                 yield break;
             RecycleMe();
         }
+        /// <summary>
+        /// 回收：隐藏，放到公共节点下，按名称（去掉 "(Clone)"）存入对象池
+        /// </summary>
         public void RecycleMe()
         {
+            _g.SetActive(false);
+            _g.transform.SetParent(_temp, false);
+            string name = _g.name.Replace("(Clone)", string.Empty);
+            List<GameObject> list;
+            if (!_data.TryGetValue(name, out list))
+            {
+                list = new List<GameObject>();
+                _data.Add(name, list);
+            }
+            list.Add(_g);
         }
         void Awake()
         {
