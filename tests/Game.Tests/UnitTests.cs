@@ -6,37 +6,49 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class UnitTests : EngineTest
+    /// <summary>Units built as the program builds them: the prefab, then NUnitBase.Init with data from NUnitDataM.</summary>
+    static class Units
     {
-        NUnitData _data;
-
-        public UnitTests()
+        public static NUnitData Prepare()
         {
             Application.dataPath = Repo.Assets;
             new GameObject("NApp").AddComponent<NRes_LoadM>();
             NLayer.Init();
             NUnitM.Init();
-            var ground = new GameObject("ground") { layer = NLayer.N_Ground };
-            var box = ground.AddComponent<BoxCollider>();
-            box.size = new Vector3(200, 1, 200);
-            box.center = new Vector3(0, -0.5f, 0);
-            NUnitDataM.Get("hero", d => _data = d);
+            NUnitData data = null;
+            NUnitDataM.Get("hero", d => data = d);
+            return data;
         }
 
-        /// <summary>A unit built as the program builds one: the prefab, then NUnitBase.Init with its data.</summary>
-        NUnitBase Unit(Vector3 pos)
+        public static NUnitBase Make(NUnitData data, Vector3 pos)
         {
             GameObject prefab = null;
             NRes.Load_RItem("Unit/Prefab/hero", e => prefab = e);
             var g = Object.Instantiate(prefab);
             g.transform.position = pos;
             var u = g.AddComponent<NUnitBase>();
-            u.Init(_data);
+            u.Init(data);
             u.InitEnd();
             u._isStop = false;
             NUnitM.AddUnit(u);
             return u;
         }
+    }
+
+    public class UnitTests : EngineTest
+    {
+        readonly NUnitData _data;
+
+        public UnitTests()
+        {
+            _data = Units.Prepare();
+            var ground = new GameObject("ground") { layer = NLayer.N_Ground };
+            var box = ground.AddComponent<BoxCollider>();
+            box.size = new Vector3(200, 1, 200);
+            box.center = new Vector3(0, -0.5f, 0);
+        }
+
+        NUnitBase Unit(Vector3 pos) { return Units.Make(_data, pos); }
 
         static int State(NUnitBase u) { return u._ua._ac.GetCurrentAnimatorStateInfo(0).fullPathHash; }
 

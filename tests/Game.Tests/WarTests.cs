@@ -11,29 +11,11 @@ namespace Game.Tests
 {
     public class WarTests : EngineTest
     {
-        NUnitData _data;
+        readonly NUnitData _data;
 
-        public WarTests()
-        {
-            Application.dataPath = Repo.Assets;
-            new GameObject("NApp").AddComponent<NRes_LoadM>();
-            NLayer.Init();
-            NUnitM.Init();
-            NUnitDataM.Get("hero", d => _data = d);
-        }
+        public WarTests() { _data = Units.Prepare(); }
 
-        NUnitBase Unit(Vector3 pos)
-        {
-            GameObject prefab = null;
-            NRes.Load_RItem("Unit/Prefab/hero", e => prefab = e);
-            var g = Object.Instantiate(prefab);
-            g.transform.position = pos;
-            var u = g.AddComponent<NUnitBase>();
-            u.Init(_data);
-            u._isStop = false;
-            NUnitM.AddUnit(u);
-            return u;
-        }
+        NUnitBase Unit(Vector3 pos) { return Units.Make(_data, pos); }
 
         [Fact]
         public void WWar_runs_its_events_turns_a_click_on_a_unit_into_event_501_and_keys_into_skills()
