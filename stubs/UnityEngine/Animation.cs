@@ -37,7 +37,6 @@ namespace UnityEngine
         public int fullPathHash { get { return m_Hash; } }
         public float normalizedTime { get { return m_Length > 0 ? m_Time / m_Length : 0; } }
         public float length { get { return m_Length; } }
-        public bool IsName(string name) { return Animator.StringToHash(name) == m_Hash || Animator.StringToHash("Base Layer." + name) == m_Hash; }
     }
 
     public class Animator : Behaviour
@@ -52,7 +51,6 @@ namespace UnityEngine
 
         public int layerCount { get { return m_LayerCount; } }
         public void SetLayerWeight(int layer, float weight) { m_Weights[layer] = weight; }
-        public float GetLayerWeight(int layer) { return m_Weights[layer]; }
 
         /// <summary>The CRC-32 of the name, as the engine hashes state names.</summary>
         public static int StringToHash(string name)

@@ -11,8 +11,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
@@ -20,14 +18,13 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             unscaledTime += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
         }
         internal static void ResetAll()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0;
+            time = deltaTime = unscaledTime = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
             frameCount = 0;
@@ -45,11 +42,9 @@ namespace UnityEngine
         }
         public static void Log(object message) { Write(LogType.Log, Convert.ToString(message)); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { Write(LogType.Warning, Convert.ToString(message)); }
         public static void LogError(object message) { Write(LogType.Error, Convert.ToString(message)); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace, e.StackTrace); }
     }
@@ -83,11 +78,6 @@ namespace UnityEngine
         /// <summary>Stand-in: the PC player, the desktop branch the code knows, unless a host sets it.</summary>
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
         public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static string version { get; set; } = "1.0.0";
-        public static int targetFrameRate { get; set; }
-        public static bool runInBackground { get; set; }
         /// <summary>Stand-in: set once the program asks to quit.</summary>
         public static bool isQuitRequested { get; private set; }
         public static void Quit() { isQuitRequested = true; Debug.Log("Application.Quit"); }
@@ -112,11 +102,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     /// <summary>Input state. The Set* members are stand-in-only, for a host or test to press keys, buttons, axes, the mouse and touches.</summary>
@@ -170,7 +157,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
         public static int touchCount { get { return s_Touches.Count; } }
         public static Touch GetTouch(int i) { return s_Touches[i]; }
-        public static bool anyKey { get { return s_Held.Count > 0; } }
 
         internal static void EndFrame() { s_Down.Clear(); s_Up.Clear(); }
         internal static void ResetAll() { s_Held.Clear(); EndFrame(); s_Axes.Clear(); s_Touches.Clear(); mousePosition = Vector3.zero; }

@@ -22,7 +22,7 @@ namespace UnityEngine
         {
             public MonoBehaviour target;
             public string method;
-            public float time, repeat;
+            public float time;
         }
 
         /// <summary>Runs one frame: FixedUpdate and physics once per fixed step in deltaTime, Update, animators and
@@ -286,12 +286,10 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour b, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour b, string method, float time)
         {
-            s_Invokes.Add(new Invocation { target = b, method = method, time = Time.time + time, repeat = repeat });
+            s_Invokes.Add(new Invocation { target = b, method = method, time = Time.time + time });
         }
-        internal static void CancelInvoke(MonoBehaviour b, string method) { s_Invokes.RemoveAll(i => i.target == (object)b && (method == null || i.method == method)); }
-        internal static bool IsInvoking(MonoBehaviour b, string method) { return s_Invokes.Exists(i => i.target == (object)b && i.method == method); }
 
         /// <summary>Invoke fires even while the object is inactive, as in the engine; only a destroyed target drops it.</summary>
         static void RunInvokes()
@@ -300,7 +298,7 @@ namespace UnityEngine
             {
                 if (i.target.m_Destroyed) { s_Invokes.Remove(i); continue; }
                 if (Time.time < i.time) continue;
-                if (i.repeat > 0) i.time += i.repeat; else s_Invokes.Remove(i);
+                s_Invokes.Remove(i);
                 Call(i.target, i.method);
             }
         }

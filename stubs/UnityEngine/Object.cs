@@ -20,8 +20,6 @@ namespace UnityEngine
             set { if (this is Component c && !ReferenceEquals(c.m_GameObject, null)) c.m_GameObject.name = value; else m_Name = value; }
         }
 
-        public int GetInstanceID() { return m_ID; }
-
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public static bool operator ==(Object a, Object b)
@@ -144,7 +142,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return m_Transform.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_Transform.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_Transform.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return m_Transform.GetComponentInParent<T>(); }
 
         /// <summary>Finds an active object by name, or by a path such as "/Canvas/Root" from a root object.</summary>
         public static GameObject Find(string name)
@@ -211,16 +208,6 @@ namespace UnityEngine
             r.AddRange(t.GetComponents<T>());
             foreach (var c in t.m_Children) Collect(c, includeInactive, r);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.m_Parent)
-            {
-                var c = t.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-        public bool CompareTag(string t) { return tag == t; }
     }
 
     public class Behaviour : Component
@@ -256,21 +243,9 @@ namespace UnityEngine
             }
             return EngineLoop.StartCoroutine(this, routine);
         }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine((IEnumerator)EngineLoop.FindMethod(GetType(), methodName).Invoke(this, null));
-        }
-        public void StopCoroutine(Coroutine c) { if (c != null) c.m_Done = true; }
-        public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, routine); }
         public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, null); }
 
-        public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
+        public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time); }
     }
 
     public class YieldInstruction { }
@@ -292,7 +267,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {

@@ -248,7 +248,6 @@ namespace UnityEngine.AI
         bool m_HasPath;
 
         public bool pathPending { get { return false; } }
-        public bool hasPath { get { return m_HasPath; } }
         public Vector3 destination { get { return m_Destination; } set { m_Destination = value; m_HasPath = true; } }
         public float remainingDistance { get { return m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0; } }
         public void ResetPath() { m_HasPath = false; }

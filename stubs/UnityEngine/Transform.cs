@@ -54,8 +54,6 @@ namespace UnityEngine
         public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -69,8 +67,6 @@ namespace UnityEngine
             return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
         }
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition)
@@ -83,8 +79,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
             else rotation = Quaternion.Euler(eulers) * rotation;
         }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Translate(Vector3 v) { position += rotation * v; }
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -160,12 +154,6 @@ namespace UnityEngine
             if (t is RectTransform r) { r.sizeDelta = sizeDelta; r.pivot = pivot; r.anchorMin = anchorMin; r.anchorMax = anchorMax; }
         }
 
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y); else sizeDelta = new Vector2(sizeDelta.x, size);
-        }
-        public enum Axis { Horizontal, Vertical }
     }
 }
