@@ -37,28 +37,33 @@ namespace Aio
         /// </summary>
         public Result Decode(List<IProtocol> outList, OctetsStream s)
         {
-            while (s.Remaining > 0)
-            {
-                int begin = s.Begin();
-                int type, size;
-                try
-                {
-                    type = s.UnmarshalSize();
-                    size = s.UnmarshalSize();
-                }
-                catch (MarshalException)
-                {
-                    s.Rollback(begin);
-                    break;
-                }
-                if (size > s.Remaining)
-                {
-                    s.Rollback(begin);
-                    break;
-                }
+            int type, size;
+            while (ReadHeader(s, out type, out size))
                 outList.Add(Game.lua.MsgProtocol.Create(type, size, s));
-            }
             return Result.Success;
+        }
+
+        /// <summary>
+        /// 读一帧的类型和长度；帧不完整时回到帧头并返回 false
+        /// </summary>
+        public static bool ReadHeader(OctetsStream s, out int type, out int size)
+        {
+            int begin = s.Begin();
+            type = size = 0;
+            try
+            {
+                type = s.UnmarshalSize();
+                size = s.UnmarshalSize();
+            }
+            catch (MarshalException)
+            {
+                s.Rollback(begin);
+                return false;
+            }
+            if (size <= s.Remaining)
+                return true;
+            s.Rollback(begin);
+            return false;
         }
     }
 

@@ -14,8 +14,6 @@ namespace ILRuntime.Runtime.Enviorment
     {
         readonly List<Assembly> _assemblies = new List<Assembly>();
         readonly Dictionary<string, IType> _types = new Dictionary<string, IType>();
-        readonly Dictionary<Type, ValueTypeBinder> _binders = new Dictionary<Type, ValueTypeBinder>();
-        readonly Dictionary<Type, CrossBindingAdaptor> _adaptors = new Dictionary<Type, CrossBindingAdaptor>();
 
         public void LoadAssembly(Stream stream)
         {
@@ -45,8 +43,9 @@ namespace ILRuntime.Runtime.Enviorment
             catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
         }
 
-        public void RegisterValueTypeBinder(Type t, ValueTypeBinder binder) { _binders[t] = binder; }
-        public void RegisterCrossBindingAdaptor(CrossBindingAdaptor adaptor) { _adaptors[adaptor.BaseCLRType] = adaptor; }
+        /// <summary>Script objects are CLR objects here, so binders and adaptors are accepted and not needed.</summary>
+        public void RegisterValueTypeBinder(Type t, ValueTypeBinder binder) { }
+        public void RegisterCrossBindingAdaptor(CrossBindingAdaptor adaptor) { }
     }
 
     public abstract class ValueTypeBinder { }

@@ -113,13 +113,8 @@ namespace GameServerStandIn
             void Frames()
             {
                 var os = new OctetsStream(_in);
-                while (os.Remaining > 0)
+                while (Coder.ReadHeader(os, out int type, out int size))
                 {
-                    int begin = os.Begin();
-                    int type, size;
-                    try { type = os.UnmarshalSize(); size = os.UnmarshalSize(); }
-                    catch (MarshalException) { os.Rollback(begin); break; }
-                    if (size > os.Remaining) { os.Rollback(begin); break; }
                     var body = new OctetsStream(Octets.Wrap(os.UnmarshalBytes(size)));
                     lock (Received) Received.Add(type);
                     bool wasSecure = SecureIn;
@@ -129,7 +124,6 @@ namespace GameServerStandIn
                         // Bytes after this frame were sent with the new key.
                         var rest = Octets.Wrap(os.UnmarshalBytes(os.Remaining));
                         _inCipher.Update(rest);
-                        os.Data.Erase(0, os.Position);
                         os.Data.Clear();
                         os.Data.Append(rest);
                         os.Position = 0;

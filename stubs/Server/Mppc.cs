@@ -38,7 +38,7 @@ namespace GameServerStandIn
             {
                 if (_pos == HistSize) { _pos = 0; _indexed = 0; _last.Clear(); }
                 int len = 0, offset = 0;
-                if (i + 2 < data.Length && _last.TryGetValue(data[i] | (data[i + 1] << 8) | (data[i + 2] << 16), out int p))
+                if (i + 2 < data.Length && _last.TryGetValue(Key(data, i), out int p))
                 {
                     int max = System.Math.Min(System.Math.Min(data.Length - i, HistSize - _pos), 8191);
                     while (len < max && p + len < _pos && _hist[p + len] == data[i + len]) len++;

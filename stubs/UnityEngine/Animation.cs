@@ -17,14 +17,19 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
-        internal readonly Dictionary<string, AnimationClip> m_States = new Dictionary<string, AnimationClip>();
-        public AnimationClip[] animationClips { get { return new List<AnimationClip>(m_States.Values).ToArray(); } }
+        /// <summary>Each state's clip, under the hash of its short and its full ("Base Layer.") name.</summary>
+        internal readonly Dictionary<int, AnimationClip> m_Clips = new Dictionary<int, AnimationClip>();
 
         /// <summary>A controller file holds one "state=clip path in Resources" a line.</summary>
         internal static RuntimeAnimatorController FromSettings(Dictionary<string, string> states)
         {
             var c = new RuntimeAnimatorController();
-            foreach (var s in states) c.m_States[s.Key] = Resources.Load<AnimationClip>(s.Value);
+            foreach (var s in states)
+            {
+                var clip = Resources.Load<AnimationClip>(s.Value);
+                c.m_Clips[Animator.StringToHash(s.Key)] = clip;
+                c.m_Clips[Animator.StringToHash("Base Layer." + s.Key)] = clip;
+            }
             return c;
         }
     }
@@ -45,12 +50,11 @@ namespace UnityEngine
         public bool applyRootMotion;
         public RuntimeAnimatorController runtimeAnimatorController;
         [SerializeField] int m_LayerCount = 1;
-        readonly float[] m_Weights = new float[8];
         AnimatorStateInfo m_Cur, m_Next;
         float m_Fade, m_FadeTime;
 
         public int layerCount { get { return m_LayerCount; } }
-        public void SetLayerWeight(int layer, float weight) { m_Weights[layer] = weight; }
+        public void SetLayerWeight(int layer, float weight) { }
 
         /// <summary>The CRC-32 of the name, as the engine hashes state names.</summary>
         public static int StringToHash(string name)
@@ -66,10 +70,9 @@ namespace UnityEngine
 
         AnimationClip Clip(int hash)
         {
-            if (runtimeAnimatorController == null) return null;
-            foreach (var s in runtimeAnimatorController.m_States)
-                if (StringToHash("Base Layer." + s.Key) == hash || StringToHash(s.Key) == hash) return s.Value;
-            return null;
+            AnimationClip c = null;
+            if (runtimeAnimatorController != null) runtimeAnimatorController.m_Clips.TryGetValue(hash, out c);
+            return c;
         }
 
         AnimatorStateInfo State(int hash, float normalizedTime)

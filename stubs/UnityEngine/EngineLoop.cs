@@ -169,7 +169,7 @@ namespace UnityEngine
                 else
                 {
                     if (b.m_OnEnableCalled) EnabledChanged(b, false);
-                    StopCoroutines(b, null);
+                    StopCoroutines(b);
                 }
             }
             foreach (var t in g.transform.m_Children.ToArray())
@@ -206,7 +206,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour b)
                 {
                     if (b.m_OnEnableCalled) EnabledChanged(b, false);
-                    StopCoroutines(b, null);
+                    StopCoroutines(b);
                     if (b.m_Awoken) Call(b, "OnDestroy");
                 }
                 c.m_GameObject.m_Components.Remove(c);
@@ -224,7 +224,7 @@ namespace UnityEngine
             if (g.m_Destroyed) return;
             foreach (var t in g.transform.m_Children.ToArray()) DestroyTree(t.m_GameObject);
             foreach (var c in g.m_Components.ToArray())
-                if (c is MonoBehaviour b && b.m_Awoken && !b.m_Destroyed) { StopCoroutines(b, null); Call(b, "OnDestroy"); }
+                if (c is MonoBehaviour b && b.m_Awoken && !b.m_Destroyed) { StopCoroutines(b); Call(b, "OnDestroy"); }
             g.m_Destroyed = true;
             g.OnDestroyed();
             s_Objects.Remove(g);
@@ -239,11 +239,10 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (var co in s_Coroutines)
-                if (co.m_Owner == (object)owner && (routine == null || co.m_Stack.Count > 0 && co.m_Stack.ToArray()[co.m_Stack.Count - 1] == routine))
-                    co.m_Done = true;
+                if (co.m_Owner == (object)owner) co.m_Done = true;
         }
 
         static void Advance(Coroutine co)

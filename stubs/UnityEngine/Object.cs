@@ -243,7 +243,7 @@ namespace UnityEngine
             }
             return EngineLoop.StartCoroutine(this, routine);
         }
-        public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, null); }
+        public void StopAllCoroutines() { EngineLoop.StopCoroutines(this); }
 
         public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time); }
     }

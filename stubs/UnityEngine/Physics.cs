@@ -42,6 +42,15 @@ namespace UnityEngine
             max = c + e;
         }
         internal bool Live { get { return enabled && gameObject.activeInHierarchy && gameObject.InScene; } }
+
+        /// <summary>Stands the collider on the first solid collider below it; false when there is none.</summary>
+        internal bool SnapToGround()
+        {
+            WorldBox(0, out var min, out var max);
+            if (!Physics.Cast(new Ray(new Vector3((min.x + max.x) / 2, max.y, (min.z + max.z) / 2), Vector3.down), 0, out var hit, max.y - min.y + 0.01f, ~0, this, true)) return false;
+            transform.position += Vector3.up * (hit.point.y - min.y);
+            return true;
+        }
     }
 
     public class BoxCollider : Collider
@@ -70,17 +79,8 @@ namespace UnityEngine
         /// <summary>Moves by motion and stands on the first solid collider below.</summary>
         public void Move(Vector3 motion)
         {
-            var t = transform;
-            t.position += motion;
-            WorldBox(0, out var min, out var max);
-            float bottom = min.y;
-            isGrounded = false;
-            if (motion.y > 0) return;
-            if (Physics.Cast(new Ray(new Vector3((min.x + max.x) / 2, max.y, (min.z + max.z) / 2), Vector3.down), 0, out var hit, max.y - bottom + 0.01f, ~0, this, true))
-            {
-                t.position += Vector3.up * (hit.point.y - bottom);
-                isGrounded = true;
-            }
+            transform.position += motion;
+            isGrounded = motion.y <= 0 && SnapToGround();
         }
     }
 
@@ -113,10 +113,8 @@ namespace UnityEngine
             var col = GetComponent<Collider>();
             transform.position += velocity * dt;
             if (col == null || velocity.y > 0) return;
-            col.WorldBox(0, out var min, out var max);
-            if (Physics.Cast(new Ray(new Vector3((min.x + max.x) / 2, max.y, (min.z + max.z) / 2), Vector3.down), 0, out var hit, max.y - min.y + 0.01f, ~0, col, true))
+            if (col.SnapToGround())
             {
-                transform.position += Vector3.up * (hit.point.y - min.y);
                 velocity = new Vector3(velocity.x * 0.8f, 0, velocity.z * 0.8f);
                 m_Grounded = true;
             }
@@ -189,14 +187,15 @@ namespace UnityEngine
                 foreach (var rb in g.GetComponents<Rigidbody>()) rb.Step(dt);
                 foreach (var c in g.GetComponents<Collider>()) if (c.Live) cols.Add(c);
             }
+            var boxes = new (Vector3 min, Vector3 max)[cols.Count];
+            for (int i = 0; i < cols.Count; i++) cols[i].WorldBox(0, out boxes[i].min, out boxes[i].max);
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = 0; j < cols.Count; j++)
                 {
                     Collider a = cols[i], b = cols[j];
                     if (i == j || !a.isTrigger || a.transform.root == b.transform.root || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
-                    a.WorldBox(0, out var amin, out var amax);
-                    b.WorldBox(0, out var bmin, out var bmax);
+                    Vector3 amin = boxes[i].min, amax = boxes[i].max, bmin = boxes[j].min, bmax = boxes[j].max;
                     if (amin.x > bmax.x || bmin.x > amax.x || amin.y > bmax.y || bmin.y > amax.y || amin.z > bmax.z || bmin.z > amax.z) continue;
                     now.Add((a, b));
                     if (!s_Touching.Contains((a, b)))

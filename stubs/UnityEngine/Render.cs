@@ -66,8 +66,7 @@ namespace UnityEngine
             Vector3 world = screenPoint;
             if (cam != null)
             {
-                var dist = (cam.transform.rotation * Vector3.forward);
-                var d = Vector3.Dot(rect.position - cam.transform.position, dist);
+                var d = Vector3.Dot(rect.position - cam.transform.position, cam.transform.forward);
                 world = cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, d));
             }
             localPoint = rect.InverseTransformPoint(world);
@@ -100,7 +99,6 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time, value, inTangent, outTangent, inWeight, outWeight;
-        public Keyframe(float time, float value) : this(time, value, 0, 0) { }
         public Keyframe(float time, float value, float inTangent, float outTangent) : this(time, value, inTangent, outTangent, 1f / 3, 1f / 3) { }
         public Keyframe(float time, float value, float inTangent, float outTangent, float inWeight, float outWeight)
         {
