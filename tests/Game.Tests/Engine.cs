@@ -19,12 +19,26 @@ namespace Game.Tests
             Aio.Server.I.ProcessMsg();
             SYSALIN.GEventM.Dispose();
             RENNOTIA.NConfig.ServerUrl = Repo.Update.Url + "serverInfo.txt";
+            Application.dataPath = Repo.Assets;
+            Application.persistentDataPath = Files.NewDir();
             Application.logMessageReceived += OnLog;
         }
 
         void OnLog(string msg, string stack, LogType type) { lock (Log) Log.Add(type + ": " + msg); }
 
         public virtual void Dispose() { Application.logMessageReceived -= OnLog; }
+
+        protected bool Has(string line) { lock (Log) return Log.Contains(line); }
+
+        /// <summary>The start has run through all its stages and the game data.</summary>
+        protected bool Booted() { return Has("Log: [NApp] XData0.Init 完成"); }
+
+        /// <summary>Loads the boot scene and runs until the line is logged.</summary>
+        protected void BootUntil(string line)
+        {
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Boot");
+            Assert.True(RunUntil(() => Has(line)));
+        }
 
         protected static void Run(float seconds, float dt = 0.1f)
         {

@@ -52,5 +52,13 @@ namespace Game.Tests
         }
 
         public static byte[] Utf8(string s) { return Encoding.UTF8.GetBytes(s); }
+
+        /// <summary>The text as UTF-8, packed with zlib.</summary>
+        public static byte[] Zlib(string text)
+        {
+            var ms = new MemoryStream();
+            using (var z = new ZLibStream(ms, CompressionLevel.Optimal)) { var b = Utf8(text); z.Write(b, 0, b.Length); }
+            return ms.ToArray();
+        }
     }
 }

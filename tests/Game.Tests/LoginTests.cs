@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.IO.Compression;
 using GameServerStandIn;
 using QSDK;
 using RENNOTIA;
@@ -13,12 +11,6 @@ namespace Game.Tests
 {
     public class LoginTests : EngineTest
     {
-        public LoginTests()
-        {
-            Application.dataPath = Repo.Assets;
-            Application.persistentDataPath = Files.NewDir();
-        }
-
         public override void Dispose()
         {
             QDKSettings.initError = null;
@@ -27,13 +19,7 @@ namespace Game.Tests
             base.Dispose();
         }
 
-        bool Has(string line) { lock (Log) return Log.Contains(line); }
-
-        void Boot()
-        {
-            SceneManager.LoadScene("Boot");
-            Assert.True(RunUntil(() => Has("Log: [QDK] login")));
-        }
+        void Boot() { BootUntil("Log: [QDK] login"); }
 
         [Fact]
         public void SDK_init_ends_its_stage_and_a_failure_shows_the_toast_and_stops_there()
@@ -88,9 +74,7 @@ namespace Game.Tests
             BootWithSkin("[皮肤]\nName=summer\n");
             Assert.Equal(new Vector2(20, 10), NWLogin_Bg.I._icoBg.Size);
 
-            var ms = new MemoryStream();
-            using (var z = new ZLibStream(ms, CompressionLevel.Optimal)) { var b = Files.Utf8("[皮肤]\nName=summer\n"); z.Write(b, 0, b.Length); }
-            BootWithSkin("WBCG" + Convert.ToBase64String(ms.ToArray()) + "\n");
+            BootWithSkin("WBCG" + Convert.ToBase64String(Files.Zlib("[皮肤]\nName=summer\n")) + "\n");
             Assert.Equal(new Vector2(20, 10), NWLogin_Bg.I._icoBg.Size);
 
             BootWithSkin("[皮肤]\nName=winter\n");

@@ -6,7 +6,6 @@ using RENNOTIA;
 using SYSALIN;
 using torlero.gs;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -18,8 +17,6 @@ namespace Game.Tests
 
         public NetTests()
         {
-            Application.dataPath = Repo.Assets;
-            Application.persistentDataPath = Files.NewDir();
             NConfig.ServerPort = _server.Port;
         }
 
@@ -32,11 +29,7 @@ namespace Game.Tests
         }
 
         /// <summary>Boots; the SDK login then runs the account login, the key exchange, the area login and loading.</summary>
-        void Boot()
-        {
-            SceneManager.LoadScene("Boot");
-            Assert.True(RunUntil(() => { lock (Log) return Log.Contains("Log: [SG] 登录完成：u_10001"); }));
-        }
+        void Boot() { BootUntil("Log: [SG] 登录完成：u_10001"); }
 
         GEvent Wait(int id)
         {

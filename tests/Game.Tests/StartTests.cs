@@ -12,8 +12,6 @@ namespace Game.Tests
     {
         public StartTests()
         {
-            Application.dataPath = Repo.Assets;
-            Application.persistentDataPath = Files.NewDir();
             SCL.Dispose();
         }
 
@@ -24,8 +22,6 @@ namespace Game.Tests
             MAuto0.Dispose();
             base.Dispose();
         }
-
-        bool Booted() { lock (Log) return Log.Contains("Log: [NApp] XData0.Init 完成"); }
 
         [Fact]
         public void The_boot_scene_runs_every_stage_then_the_game_data()

@@ -5,7 +5,6 @@ using RENNOTIA;
 using SYSALIN;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -15,16 +14,10 @@ namespace Game.Tests
     {
         public UITests()
         {
-            Application.dataPath = Repo.Assets;
-            Application.persistentDataPath = Files.NewDir();
             Screen.SetResolution(1280, 720, false);
         }
 
-        void Boot()
-        {
-            SceneManager.LoadScene("Boot");
-            Assert.True(RunUntil(() => { lock (Log) return Log.Contains("Log: [NApp] XData0.Init 完成"); }));
-        }
+        void Boot() { BootUntil("Log: [NApp] XData0.Init 完成"); }
 
         static GameObject UI(string name, Transform parent = null)
         {

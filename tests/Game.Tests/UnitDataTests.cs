@@ -13,7 +13,6 @@ namespace Game.Tests
     {
         public UnitDataTests()
         {
-            Application.dataPath = Repo.Assets;
             new GameObject("NApp").AddComponent<NRes_LoadM>();
             NUnitDataM.Dispose();
         }

@@ -11,7 +11,6 @@ namespace Game.Tests
     {
         public static NUnitData Prepare()
         {
-            Application.dataPath = Repo.Assets;
             new GameObject("NApp").AddComponent<NRes_LoadM>();
             NLayer.Init();
             NUnitM.Init();

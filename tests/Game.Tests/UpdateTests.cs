@@ -1,5 +1,4 @@
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using GameServerStandIn;
 using Origami;
@@ -16,12 +15,6 @@ namespace Game.Tests
     {
         readonly string _www = Files.NewDir();
         UpdateServer _server;
-
-        public UpdateTests()
-        {
-            Application.dataPath = Repo.Assets;
-            Application.persistentDataPath = Files.NewDir();
-        }
 
         public override void Dispose()
         {
@@ -41,12 +34,8 @@ namespace Game.Tests
         {
             var lines = files.Select(f => f.path + "|" + f.data.Length + "|" + SYSALIN.Tool.ZEncrypt.MD5(f.data));
             foreach (var f in files) Files.Write(_www + "/res/" + ver + "/" + f.path, f.data);
-            var ms = new MemoryStream();
-            using (var z = new ZLibStream(ms, CompressionLevel.Optimal)) { var b = Files.Utf8(string.Join("\n", lines)); z.Write(b, 0, b.Length); }
-            Files.Write(_www + "/res/" + ver + "/verData.bytes", ms.ToArray());
+            Files.Write(_www + "/res/" + ver + "/verData.bytes", Files.Zlib(string.Join("\n", lines)));
         }
-
-        bool Booted() { lock (Log) return Log.Contains("Log: [NApp] XData0.Init 完成"); }
 
         [Fact]
         public void The_same_version_ends_the_update_stage()

@@ -74,7 +74,6 @@ namespace Game.Tests
         [Fact]
         public void NModel_touch_turns_the_model_on_a_drag_and_plays_the_hit_on_a_tap()
         {
-            Application.persistentDataPath = Files.NewDir();
             SceneManager.LoadScene("Boot");
             Assert.True(RunUntil(() => Origami.UIRoot.I != null && Origami.UIRoot.I.UICamera != null));
             GameObject prefab = null;

@@ -16,12 +16,6 @@ namespace Game.Tests
     {
         const int Loading = 517669, LoadMin = SW0.Confirm_Tip, Bag = 5001;
 
-        public WindowTests()
-        {
-            Application.dataPath = Repo.Assets;
-            Application.persistentDataPath = Files.NewDir();
-        }
-
         public override void Dispose()
         {
             NApp.IsDebug = true;
@@ -32,7 +26,7 @@ namespace Game.Tests
         void Boot()
         {
             if (SUI.I == null) SceneManager.LoadScene("Boot");
-            Assert.True(RunUntil(() => { lock (Log) return Log.Contains("Log: [NApp] XData0.Init 完成"); }));
+            Assert.True(RunUntil(Booted));
         }
 
         static bool Masked { get { return UIRoot.I.Root_Mask.Find("mask").gameObject.activeSelf; } }
