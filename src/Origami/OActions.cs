@@ -6,17 +6,17 @@ namespace Origami
     /// <summary>
     /// 回调列表：同一个回调只加一次
     /// </summary>
-    public class OActions
+    public class OActionList<TAction> where TAction : Delegate
     {
-        List<Action> _list = new List<Action>();
+        protected List<TAction> _list = new List<TAction>();
 
-        public void Add(Action ac)
+        public void Add(TAction ac)
         {
             if (ac != null && !_list.Contains(ac))
                 _list.Add(ac);
         }
 
-        public void Remove(Action ac)
+        public void Remove(TAction ac)
         {
             _list.Remove(ac);
         }
@@ -25,7 +25,10 @@ namespace Origami
         {
             _list.Clear();
         }
+    }
 
+    public class OActions : OActionList<Action>
+    {
         public void Run()
         {
             foreach (var ac in _list.ToArray())
@@ -33,26 +36,8 @@ namespace Origami
         }
     }
 
-    public class OActions<T>
+    public class OActions<T> : OActionList<Action<T>>
     {
-        List<Action<T>> _list = new List<Action<T>>();
-
-        public void Add(Action<T> ac)
-        {
-            if (ac != null && !_list.Contains(ac))
-                _list.Add(ac);
-        }
-
-        public void Remove(Action<T> ac)
-        {
-            _list.Remove(ac);
-        }
-
-        public void Clear()
-        {
-            _list.Clear();
-        }
-
         public void Run(T e)
         {
             foreach (var ac in _list.ToArray())
@@ -60,26 +45,8 @@ namespace Origami
         }
     }
 
-    public class OActions<T1, T2>
+    public class OActions<T1, T2> : OActionList<Action<T1, T2>>
     {
-        List<Action<T1, T2>> _list = new List<Action<T1, T2>>();
-
-        public void Add(Action<T1, T2> ac)
-        {
-            if (ac != null && !_list.Contains(ac))
-                _list.Add(ac);
-        }
-
-        public void Remove(Action<T1, T2> ac)
-        {
-            _list.Remove(ac);
-        }
-
-        public void Clear()
-        {
-            _list.Clear();
-        }
-
         public void Run(T1 e1, T2 e2)
         {
             foreach (var ac in _list.ToArray())
