@@ -5,31 +5,43 @@ using UnityEngine;
 namespace Origami
 {
     /// <summary>
+    /// 按曲线取进度的动画
+    /// </summary>
+    public class TweenCurve : Tween
+    {
+        public AnimationCurve _animationCurve;
+
+        /// <summary>
+        /// 进度 0 到 1，有曲线时按曲线取值
+        /// </summary>
+        protected float Eased()
+        {
+            float e = _process / _duration;
+            return _animationCurve == null ? e : _animationCurve.Evaluate(e);
+        }
+    }
+
+    /// <summary>
     /// 缩放动画
     /// </summary>
-    public class TweenScale : Tween
+    public class TweenScale : TweenCurve
     {
         public Vector3 _from = Vector3.one;
         public Vector3 _to = Vector3.one;
-        public AnimationCurve _animationCurve;
 
         public override void UpdateState()
         {
-            float e = _process / _duration;
-            if (_animationCurve != null)
-                e = _animationCurve.Evaluate(e);
-            _t.localScale = _from + (_to - _from) * e;
+            _t.localScale = _from + (_to - _from) * Eased();
         }
     }
 
     /// <summary>
     /// 数值动画：每帧把 _from 到 _to 之间的值传给回调
     /// </summary>
-    public class TweenCustom : Tween
+    public class TweenCustom : TweenCurve
     {
         public float _from = 0;
         public float _to = 1;
-        public AnimationCurve _animationCurve;
         List<Action<float>> _runActions = new List<Action<float>>();
 
         public void AddRunAction(Action<float> ac)
@@ -44,10 +56,7 @@ namespace Origami
 
         public override void UpdateState()
         {
-            float e = _process / _duration;
-            if (_animationCurve != null)
-                e = _animationCurve.Evaluate(e);
-            float v = _from + (_to - _from) * e;
+            float v = _from + (_to - _from) * Eased();
             for (int i = 0; i < _runActions.Count; i++)
                 _runActions[i](v);
         }
