@@ -46,7 +46,7 @@ namespace RENNOTIA
                 () => { SUI.Init(); BindUI(); },
                 () => Origami.OText.InitDict_public(InitEnd_One),
                 GameSDK.Init,
-                NWUpdateCheck.Show,
+                () => NUpdate.CheckUpdatePart(NWUpdateCheck.Show),
                 () => _g.AddComponent<SCL>(),
             };
             _stages[0]();
@@ -125,7 +125,10 @@ namespace RENNOTIA
             NWUpdateSelect.Dispose();
             NWUpdateStart.Dispose();
             if (isUpdated)
+            {
                 NRes.Dispose();
+                NUpdate.UpdatePartEnd();
+            }
             MAuto0.Dispose();
             SCL.Dispose();
             NGameObj.DestroyCss(I._g, typeof(SCL));

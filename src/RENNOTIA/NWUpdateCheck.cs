@@ -88,7 +88,7 @@ namespace RENNOTIA
                 if (NUpdate._updateNormal.NeedLoad())
                 {
                     Close();
-                    NWUpdateStart.Show();
+                    NWUpdateSelect.Show();
                 }else
                 {
                     CheckEnd();

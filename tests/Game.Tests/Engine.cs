@@ -18,6 +18,8 @@ namespace Game.Tests
             Aio.Server.I.CloseAll();
             Aio.Server.I.ProcessMsg();
             SYSALIN.GEventM.Dispose();
+            SYSALIN.NUpdate._verPart = 0;
+            SYSALIN.NUpdate._isStartUpdatePart = false;
             RENNOTIA.NConfig.ServerUrl = Repo.Update.Url + "serverInfo.txt";
             Application.dataPath = Repo.Assets;
             Application.persistentDataPath = Files.NewDir();

@@ -62,19 +62,26 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A_newer_minor_version_downloads_the_changed_files_and_restarts()
+        public void A_newer_minor_version_shows_its_size_and_OK_downloads_the_changed_files_and_restarts()
         {
             Serve("1.0.1");
-            var jpg = Enumerable.Repeat((byte)7, 3000).ToArray();
+            var jpg = Enumerable.Repeat((byte)7, 1572864).ToArray();
             Publish("1.0.1", ("verID.txt", Files.Utf8("1.0.1")), ("Img/Bg/LoginBg.jpg", jpg),
                 ("txt/public.bytes", File.ReadAllBytes(Repo.Assets + "/StreamingAssets/txt/public.bytes")));
             SceneManager.LoadScene("Boot");
-            Assert.True(RunUntil(() => NWUpdateStart.I != null));
+            Assert.True(RunUntil(() => NWUpdateSelect.I != null));
             Assert.Equal(2, NUpdate._updateNormal._nT);
-            Assert.Equal(3005, NUpdate._updateNormal._sizeT);
+            Assert.Equal("1.50 MB", NWUpdateSelect.I._lblSize.Text);
+            Application.internetReachability = NetworkReachability.NotReachable;
+            EventSystem.Click(NWUpdateSelect.I._btnOK._g);
+            Assert.True(RunUntil(() => NWMsg_Mini.I != null));
+            Assert.Equal("网络连接失败，请检查网络后重试", NWMsg_Mini.I._lblTip.Text);
+            Assert.Null(NWUpdateStart.I);
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            EventSystem.Click(NWUpdateSelect.I._btnOK._g);
+            Assert.True(RunUntil(() => NWUpdateStart.I != null));
             var w = NWUpdateStart.I;
             Assert.True(RunUntil(() => w._lblNumDes.Text == "2/2"));
-            Assert.Equal("0.00/0.00 MB", w._lblSize.Text);
             Assert.True(RunUntil(() => Log.Contains("Log: [NApp] 重新启动")));
             Assert.Equal(1f, w._barP.Value);
             Assert.True(RunUntil(Booted));
@@ -115,22 +122,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void The_part_package_flags_follow_verPart_txt()
+        public void With_verPart_2_the_part_restart_downloads_the_full_package_and_writes_minus_1()
         {
-            NUpdate._verPart = 0;
+            Serve("1.0.0");
+            Publish("1.0.0", ("Img/Bg/LoginBg.jpg", Files.Utf8("full")));
             Files.Write(Application.persistentDataPath + "/verPart.txt", "2");
-            new GameObject("NApp").AddComponent<NRes_LoadM>();
-            bool read = false;
-            NUpdate.CheckUpdatePart(() => read = true);
-            Assert.True(RunUntil(() => read));
-            Assert.True(NUpdate.GoToUpdatePart_Check());
-            NUpdate._isStartUpdatePart = true;
-            Assert.True(NUpdate.IsUpdatePart());
-            NUpdate.UpdatePartEnd();
-            Assert.Equal(-1, NUpdate._verPart);
+            SceneManager.LoadScene("Boot");
+            Assert.True(RunUntil(Booted));
+            lock (Log) Log.Clear();
+            NUpdate.GoToUpdatePart();
+            Assert.True(RunUntil(() => NWUpdateSelect.I != null));
+            EventSystem.Click(NWUpdateSelect.I._btnOK._g);
+            Assert.True(RunUntil(Booted));
+            Assert.Equal(2, Log.Count(l => l == "Log: [NApp] 重新启动"));
+            Assert.Equal("full", File.ReadAllText(Application.persistentDataPath + "/Img/Bg/LoginBg.jpg"));
             Assert.Equal("-1", File.ReadAllText(Application.persistentDataPath + "/verPart.txt"));
-            Assert.False(NUpdate.IsUpdatePart());
-            NUpdate._isStartUpdatePart = false;
             var v = new CsVer("1.2.3\r\n");
             Assert.Equal(("3", 3, "1.2.0"), (v._v3, v._n3, v.GetVer0()));
         }
