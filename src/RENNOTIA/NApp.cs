@@ -142,6 +142,7 @@ namespace RENNOTIA
             }
             _timerG.Clear();
             GEventM.Dispose();
+            Aio.Server.I.AutoReconnect = false;
             Aio.Server.I.CloseAll();
             I.Boot();
         }

@@ -25,12 +25,16 @@ namespace SG_Debug
             SW_Ico0._fn_GetIcoPathByID = id => "Ico/" + id;
             XData0.F_GetAudioPath = id => id;
             SCmd0._fn_GetData = SCmd1.GetData;
+            SCode.F_ShowCodeDes = code => OManager0.Confirm.Msg(SCode.Get(code));
+            foreach (var id in new[] { SEvent0.Account.E_PlatLogin, SEvent0.Account.E_YiJIELogin, SEvent0.Account.E_QQLogin, SEvent0.Player.E_AreaLogin })
+                SCode.Set_AutoShowErrDes(id, true);
             foreach (var id in new[] { SEvent0.Account.E_PlatLogin, SEvent0.Account.E_YiJIELogin, SEvent0.Account.E_QQLogin })
                 GEventM.I.AddEvent(typeof(MAuto), id, OnAccountLogin);
             GEventM.I.AddEvent(typeof(MAuto), SEvent0.Player.E_AreaLogin, OnAreaLogin);
             GEventM.I.AddEvent(typeof(MAuto), SEvent0.Other.E_Loading, OnLoading);
             NSDK0.onLoginSuccess = OnSdkLogin;
             NSDK0.onSwitchAccountSuccess = OnSdkLogin;
+            Server.I.AutoReconnect = true;
             Server.I.Connect(NConfig.ServerHost, NConfig.ServerPort, 65536, 65536, 65536, 65536, _net = new NetCallback());
         }
 
@@ -46,6 +50,7 @@ namespace SG_Debug
 
         static void OnAreaLogin(GEvent e)
         {
+            e.ShowCodeDes_Err();
             if (e.IsOK)
                 SCmd0.Other.Loading(new List<int>());
         }
@@ -61,6 +66,7 @@ namespace SG_Debug
         /// </summary>
         static void OnAccountLogin(GEvent e)
         {
+            e.ShowCodeDes_Err();
             if (!e.IsOK)
                 return;
             var o = e._cmd._o;

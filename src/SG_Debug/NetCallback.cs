@@ -6,21 +6,21 @@ using UnityEngine;
 namespace SG_Debug
 {
     /// <summary>
-    /// 与游戏服务器的连接状态：断开时发 S_CloseConnect 事件
+    /// 与游戏服务器的连接状态：断开时发 S_CloseConnect 事件，每次连接后执行登录
     /// </summary>
     public class NetCallback : ICallback
     {
         System.Action _onConnected;
+        bool _connected;
 
         /// <summary>
-        /// 已连接时立即执行，否则连接后执行
+        /// 每次连接后执行（重连后重新登录），已连接时立即执行一次
         /// </summary>
         public void RunConnected(System.Action ac)
         {
-            if (Server.I.Connected)
+            _onConnected = ac;
+            if (_connected)
                 ac();
-            else
-                _onConnected = ac;
         }
 
         public void OnConnecting()
@@ -30,14 +30,14 @@ namespace SG_Debug
         public void OnConnected()
         {
             Debug.Log("[SG] 已连接服务器");
-            var ac = _onConnected;
-            _onConnected = null;
-            if (ac != null)
-                ac();
+            _connected = true;
+            if (_onConnected != null)
+                _onConnected();
         }
 
         public void OnAbort()
         {
+            _connected = false;
             GEventM.I.RunEvent(SEvent0.S_CloseConnect, null);
         }
     }

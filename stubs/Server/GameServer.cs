@@ -20,6 +20,8 @@ namespace GameServerStandIn
         public const int LastMsgUser = 1102, LastMsgArea = 1202, VoiceMsg = 2401;
         /// <summary>Result code of a refused payment: no payment is ever made here.</summary>
         public const int Unpaid = 2000001;
+        /// <summary>Result code of an account login whose token is empty.</summary>
+        public const int NoToken = 2000002;
 
         readonly TcpListener _listener;
         readonly List<Client> _clients = new List<Client>();
@@ -158,7 +160,11 @@ namespace GameServerStandIn
                     case YiJIELogin:
                     case QQLogin:
                         if (type == QQLogin) _account = body.UnmarshalString();
-                        else { body.UnmarshalInt(); body.UnmarshalString(); body.UnmarshalString(); _account = "u_" + body.UnmarshalString(); }
+                        else
+                        {
+                            body.UnmarshalInt(); body.UnmarshalString(); body.UnmarshalString(); _account = "u_" + body.UnmarshalString();
+                            if (body.UnmarshalString().Length == 0) { Send(type, new OctetsStream().Marshal(NoToken)); return; }
+                        }
                         _token = Guid.NewGuid().ToString("N");
                         _nonce = new byte[16];
                         RandomNumberGenerator.Fill(_nonce);

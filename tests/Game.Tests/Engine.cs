@@ -15,6 +15,7 @@ namespace Game.Tests
         {
             EngineLoop.Reset();
             SYSALIN.NRes.Dispose();
+            Aio.Server.I.AutoReconnect = false;
             Aio.Server.I.CloseAll();
             Aio.Server.I.ProcessMsg();
             SYSALIN.GEventM.Dispose();

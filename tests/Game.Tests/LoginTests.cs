@@ -15,6 +15,7 @@ namespace Game.Tests
         {
             QDKSettings.initError = null;
             QDKSettings.hasExitDialog = false;
+            QDKSettings.user.token = "token10001";
             Time.timeScale = 1;
             base.Dispose();
         }
@@ -93,6 +94,44 @@ namespace Game.Tests
                 foreach (var id in new[] { SEvent0.Account.E_PlatLogin, SEvent0.Player.E_AreaLogin, SEvent0.Other.E_Loading })
                     Assert.True(Has("Log: [收到] " + id + " No:0 "));
                 Assert.Equal(GameSDKImp.IMEI, SystemInfo.deviceUniqueIdentifier);
+            }
+            finally { Aio.Server.I.CloseAll(); server.Stop(); }
+        }
+
+        [Fact]
+        public void The_program_connects_once_the_server_starts_and_logs_in_again_after_a_drop()
+        {
+            var server = new GameServer(0);
+            NConfig.ServerPort = server.Port;
+            server.Stop();
+            try
+            {
+                Boot();
+                Assert.True(RunUntil(() => Has("Error: [服务器] 连接退出 127.0.0.1:" + NConfig.ServerPort)));
+                server = new GameServer(NConfig.ServerPort);
+                Assert.True(RunUntil(() => Has("Log: [SG] 登录完成：u_10001"), 20f));
+                lock (Log) Log.Clear();
+                server.DropClients();
+                Assert.True(RunUntil(() => Has("Log: [SG] 登录完成：u_10001"), 20f));
+                var c = Assert.Single(server.Clients);
+                Assert.Contains(GameServer.PlatLogin, c.Received);
+                Assert.Contains(GameServer.KeyExchange, c.Received);
+            }
+            finally { Aio.Server.I.CloseAll(); server.Stop(); }
+        }
+
+        [Fact]
+        public void A_refused_login_shows_the_text_of_its_code_as_a_toast()
+        {
+            var server = new GameServer(0);
+            NConfig.ServerPort = server.Port;
+            QDKSettings.user.token = "";
+            try
+            {
+                Boot();
+                Assert.True(RunUntil(() => NWMsg_Mini.I != null));
+                Assert.Equal("登录令牌为空", NWMsg_Mini.I._lblTip.Text);
+                Assert.True(Has("Log: [收到] " + SEvent0.Account.E_PlatLogin + " No:" + GameServer.NoToken + " 登录令牌为空"));
             }
             finally { Aio.Server.I.CloseAll(); server.Stop(); }
         }
