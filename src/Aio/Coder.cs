@@ -20,7 +20,6 @@ namespace Aio
         public enum Result
         {
             Success,
-            Failure,
         }
 
         public Result Encode(OctetsStream os, IProtocol p)

@@ -179,14 +179,9 @@ namespace Aio
             return v;
         }
 
-        public OctetsStream Marshal(byte v) { return PutBE(v, 1); }
         public OctetsStream Marshal(sbyte v) { return PutBE((byte)v, 1); }
-        public OctetsStream Marshal(bool v) { return PutBE(v ? 1UL : 0UL, 1); }
-        public OctetsStream Marshal(short v) { return PutBE((ushort)v, 2); }
         public OctetsStream Marshal(int v) { return PutBE((uint)v, 4); }
         public OctetsStream Marshal(long v) { return PutBE((ulong)v, 8); }
-        public OctetsStream Marshal(float v) { return Marshal(BitConverter.SingleToInt32Bits(v)); }
-        public OctetsStream Marshal(double v) { return Marshal(BitConverter.DoubleToInt64Bits(v)); }
 
         public OctetsStream Marshal(byte[] v)
         {
@@ -198,11 +193,6 @@ namespace Aio
         public OctetsStream Marshal(string v)
         {
             return Marshal(Encoding.UTF8.GetBytes(v));
-        }
-
-        public OctetsStream Marshal(IMarshal v)
-        {
-            return v.Marshal(this);
         }
 
         /// <summary>
@@ -218,14 +208,9 @@ namespace Aio
             return PutBE(x, 4);
         }
 
-        public byte UnmarshalByte() { return (byte)GetBE(1); }
         public sbyte UnmarshalSbyte() { return (sbyte)GetBE(1); }
-        public bool UnmarshalBool() { return GetBE(1) != 0; }
-        public short UnmarshalShort() { return (short)GetBE(2); }
         public int UnmarshalInt() { return (int)GetBE(4); }
         public long UnmarshalLong() { return (long)GetBE(8); }
-        public float UnmarshalFloat() { return BitConverter.Int32BitsToSingle(UnmarshalInt()); }
-        public double UnmarshalDouble() { return BitConverter.Int64BitsToDouble(UnmarshalLong()); }
 
         public int UnmarshalSize()
         {
@@ -273,11 +258,6 @@ namespace Aio
         public string UnmarshalString()
         {
             return Encoding.UTF8.GetString(UnmarshalBytes());
-        }
-
-        public OctetsStream Unmarshal(IMarshal v)
-        {
-            return v.Unmarshal(this);
         }
     }
 

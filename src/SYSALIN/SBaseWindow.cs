@@ -93,8 +93,13 @@ namespace SYSALIN
         public void Close0(SW_Cmd cmd)
         {
             _isShow = false;
+            bool ended = false;
+            // 窗口脚本也会调用此回调，关闭只结束一次
             OnWindow_AniClose(() =>
             {
+                if (ended)
+                    return;
+                ended = true;
                 IsAniPlayed = false;
                 cmd.EndAll_Close(this);
             });

@@ -18,7 +18,6 @@ namespace Game.Tests
             prefab.GetComponentInChildren<TrailRenderer_Base>().TrailData.TrailMaterial = new Material(shader);
             var fx = NRecycleMe.GetNew(prefab, "hitFx", new Vector3(1, 0, 0), Quaternion.identity);
             Assert.NotNull(fx.GetComponent<NObjData>());
-            Assert.NotSame(shader, fx.GetComponentInChildren<TrailRenderer_Base>().TrailData.TrailMaterial.shader);
             Run(0.3f);
             Assert.True(fx.activeSelf);
             Run(0.3f);

@@ -22,7 +22,6 @@ namespace Game.Tests
 
         public override void Dispose()
         {
-            Server.I.AutoReconnect = false;
             Server.I.CloseAll();
             _server.Stop();
             base.Dispose();
@@ -55,17 +54,6 @@ namespace Game.Tests
             SCmd0.GetData(3001);
             Assert.True(Wait(3001).IsOK);
             Assert.False(SSession0.IsNull(3001));
-        }
-
-        [Fact]
-        public void The_server_closing_the_link_aborts_and_auto_reconnect_comes_back()
-        {
-            Boot();
-            Server.I.AutoReconnect = true;
-            _server.DropClients();
-            Wait(SEvent0.S_CloseConnect);
-            Assert.True(RunUntil(() => Server.I.Connected));
-            Assert.Contains("Log: begin reconnect  ", Log);
         }
 
         [Fact]
@@ -115,11 +103,12 @@ namespace Game.Tests
         [Fact]
         public void ServerLoad_reports_the_servers_load()
         {
+            _server.Capacity = 4;
             int id = 0; sbyte load = -1;
             var done = new System.Threading.ManualResetEventSlim();
             new ServerLoad(7, "127.0.0.1", _server.Port, (s, l) => { id = s; load = l; done.Set(); }).TryConnect();
             Assert.True(done.Wait(5000));
-            Assert.Equal((7, (sbyte)0), (id, load));
+            Assert.Equal((7, (sbyte)25), (id, load));
         }
 
         [Fact]

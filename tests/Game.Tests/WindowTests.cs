@@ -52,7 +52,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A_first_open_waits_for_its_prefabs_and_data_sessions()
+        public void A_first_open_waits_for_its_prefabs_and_data_sessions_and_a_script_close_ends_once()
         {
             StartTests.Boot(1, true);
             Files.Write(Application.dataPath + "/Resources/UI/Bag/panBag.prefab", ". RectTransform\n");
@@ -75,6 +75,11 @@ namespace Game.Tests
             Assert.True(w._prefabs.ContainsKey("UI/Com/panLoading"));
             Assert.Equal(1, w._objCss.GetType().GetField("_created").GetValue(w._objCss));
             Assert.False(UIRoot.I.Root_Net.Find("loadNet").gameObject.activeSelf);
+            int closes = 0;
+            SUI.I.CloseWindow(Bag, () => closes++);
+            Run(0.5f);
+            Assert.Equal(1, closes);
+            lock (Log) Assert.Single(Log, l => l.Contains("【关闭窗口结束】"));
         }
 
         [Fact]

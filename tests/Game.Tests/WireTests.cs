@@ -26,17 +26,11 @@ namespace Game.Tests
         public void OctetsStream_round_trips_every_kind_and_guards_short_reads()
         {
             var os = new OctetsStream();
-            os.Marshal((byte)200).Marshal((sbyte)-3).Marshal(true).Marshal((short)-2).Marshal(13).Marshal(1L << 40)
-              .Marshal(1.5f).Marshal(2.25).Marshal("中a").Marshal(new byte[] { 9, 8 }).MarshalSize(5).MarshalSize(300).MarshalSize(70000);
+            os.Marshal((sbyte)-3).Marshal(13).Marshal(1L << 40).Marshal("中a").Marshal(new byte[] { 9, 8 }).MarshalSize(5).MarshalSize(300).MarshalSize(70000);
             var rd = new OctetsStream(Octets.Wrap(os.Data.GetBytes()));
-            Assert.Equal(200, rd.UnmarshalByte());
             Assert.Equal(-3, rd.UnmarshalSbyte());
-            Assert.True(rd.UnmarshalBool());
-            Assert.Equal(-2, rd.UnmarshalShort());
             Assert.Equal(13, rd.UnmarshalInt());
             Assert.Equal(1L << 40, rd.UnmarshalLong());
-            Assert.Equal(1.5f, rd.UnmarshalFloat());
-            Assert.Equal(2.25, rd.UnmarshalDouble());
             Assert.Equal("中a", rd.UnmarshalString());
             Assert.Equal(new byte[] { 9, 8 }, rd.UnmarshalBytes());
             Assert.Equal((5, 300, 70000), (rd.UnmarshalSize(), rd.UnmarshalSize(), rd.UnmarshalSize()));

@@ -2,7 +2,7 @@ using SYSALIN;
 
 namespace SG_Debug
 {
-    /// <summary>Test data: a window script that needs a data session and an extra prefab before it opens.</summary>
+    /// <summary>Test data: a window script that needs a data session and an extra prefab before it opens, and ends its close animation at once.</summary>
     public class WBag
     {
         public SBaseWindow _w;
@@ -16,5 +16,7 @@ namespace SG_Debug
         }
 
         public void OnWindow_Create() { _created++; }
+
+        public void OnWindow_AniCloseInit0(System.Action end) { end(); }
     }
 }
