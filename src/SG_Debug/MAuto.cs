@@ -26,10 +26,12 @@ namespace SG_Debug
             XData0.F_GetAudioPath = id => id;
             SCmd0._fn_GetData = SCmd1.GetData;
             SCode.F_ShowCodeDes = code => OManager0.Confirm.Msg(SCode.Get(code));
-            foreach (var id in new[] { SEvent0.Account.E_PlatLogin, SEvent0.Account.E_YiJIELogin, SEvent0.Account.E_QQLogin, SEvent0.Player.E_AreaLogin })
-                SCode.Set_AutoShowErrDes(id, true);
             foreach (var id in new[] { SEvent0.Account.E_PlatLogin, SEvent0.Account.E_YiJIELogin, SEvent0.Account.E_QQLogin })
+            {
+                SCode.Set_AutoShowErrDes(id, true);
                 GEventM.I.AddEvent(typeof(MAuto), id, OnAccountLogin);
+            }
+            SCode.Set_AutoShowErrDes(SEvent0.Player.E_AreaLogin, true);
             GEventM.I.AddEvent(typeof(MAuto), SEvent0.Player.E_AreaLogin, OnAreaLogin);
             GEventM.I.AddEvent(typeof(MAuto), SEvent0.Other.E_Loading, OnLoading);
             NSDK0.onLoginSuccess = OnSdkLogin;
