@@ -35,14 +35,12 @@ public class ScaleParticles : MonoBehaviour
         ParticleSystem[] particles = gameObject.GetComponentsInChildren<ParticleSystem>();
         foreach (ParticleSystem particle in particles)
         {
-            // The factor is the length of the scale vector, not ScaleSize. For example, ScaleSize
-            // 1 gives √3 ≈ 1.73 and ScaleSize 2 gives ≈ 3.46.
-            particle.startSize = initialSizes[i++] * gameObject.transform.localScale.magnitude;
+            particle.startSize = initialSizes[i++] * ScaleSize;
             ParticleSystemRenderer renderer = particle.GetComponent<ParticleSystemRenderer>();
             if (renderer)
             {
-                renderer.lengthScale = initialSizes[i++] * gameObject.transform.localScale.magnitude;
-                renderer.velocityScale = initialSizes[i++] * gameObject.transform.localScale.magnitude;
+                renderer.lengthScale = initialSizes[i++] * ScaleSize;
+                renderer.velocityScale = initialSizes[i++] * ScaleSize;
             }
         }
     }

@@ -60,9 +60,9 @@ namespace Aio
                                 stream.UnmarshalInt();
                                 load = stream.UnmarshalSbyte();
                                 action(serverid, load);
-                                client.Close();
                             }
                         }
+                        client.Close();
                     }
                     catch (Exception e)
                     {

@@ -253,7 +253,7 @@ namespace Origami
 		}
 
         /// <summary>
-        /// Returns the largest absolute x and y reached by any cursor position, measured from the
+        /// Returns the largest absolute x and y reached by any item's far corner, measured from the
         /// origin. Zero children give Vector2.zero without touching anything.
         /// </summary>
         private static Vector2 SortByNum(Transform t, Vector2 pivot, Vector2 pivotNext, Vector2 nextStart, int maxNum, Vector2 cellSize)
@@ -277,9 +277,8 @@ namespace Origami
                     // the same place whatever pivot the child uses.
                     c.localPosition = rect.GetPostion(c.pivot);
 
-					// Measured from the item's anchor corner before the cursor moves, so in count
-					// mode the far edge of the last item in a line is not included.
-					size = CompSize(size, itemNext);
+					// Measured at the item's far corner, so the extent includes its whole rect.
+					size = CompSize(size, rect.GetPostion(Vector2.one - pivot));
 
 					groupData--;
 					// After maxNum items the cursor returns to the line start and steps one cell
@@ -299,11 +298,9 @@ namespace Origami
 					if (!c.gameObject.activeSelf)
 						continue;
 					ORect rect = new ORect(itemNext, cellSize, pivot);
-					// Here the cursor moves before the size is taken, so the extent includes the
-					// far edge of each item, unlike the count-limited branch.
 					itemNext = rect.GetPostion(pivotNext);
                     c.localPosition = rect.GetPostion(c.pivot);
-					size = CompSize(size, itemNext);
+					size = CompSize(size, rect.GetPostion(Vector2.one - pivot));
 				}
 			}
 			return size;
@@ -352,7 +349,7 @@ namespace Origami
 					ORect rect = new ORect(itemNext, c.sizeDelta, pivot);
                     c.localPosition = rect.GetPostion(c.pivot);
 
-					size = CompSize(size, itemNext);
+					size = CompSize(size, rect.GetPostion(Vector2.one - pivot));
 
 					groupData--;
 					if (groupData == 0) {
@@ -374,7 +371,7 @@ namespace Origami
 					ORect rect = new ORect(itemNext, c.sizeDelta, pivot);
 					itemNext = rect.GetPostion(pivotNext);
                     c.localPosition = rect.GetPostion(c.pivot);
-					size = CompSize(size, itemNext);
+					size = CompSize(size, rect.GetPostion(Vector2.one - pivot));
 				}
 			}
 			return size;
@@ -437,7 +434,7 @@ namespace Origami
                     c.localPosition = rect.GetPostion(c.pivot);
                     first = false;
 
-					size = CompSize(size, itemNext);
+					size = CompSize(size, rect.GetPostion(Vector2.one - pivot));
 				} else if (Mathf.Abs(itemNext.x * lineMaxForward.x) + Mathf.Abs(itemNext.y * lineMaxForward.y) > maxWidth) {
 					ORect grect = new ORect(start, cellSize, pivot);
 					start = grect.GetPostion(nextStart);
@@ -450,7 +447,7 @@ namespace Origami
 				} else {
                     c.localPosition = rect.GetPostion(c.pivot);
 
-					size = CompSize(size, itemNext);
+					size = CompSize(size, rect.GetPostion(Vector2.one - pivot));
 				}
 			}
 			return size;
@@ -499,7 +496,7 @@ namespace Origami
                     c.localPosition = rect.GetPostion(c.pivot);
                     first = false;
 
-					size = CompSize(size, itemNext);
+					size = CompSize(size, rect.GetPostion(Vector2.one - pivot));
 				} else if (Mathf.Abs(itemNext.x * lineMaxForward.x) + Mathf.Abs(itemNext.y * lineMaxForward.y) > maxWidth) {
 					// Lines are spaced by lineWidth even though item sizes vary along the line.
 					ORect grect = new ORect(start, Vector2.one * lineWidth, pivot);
@@ -511,7 +508,7 @@ namespace Origami
 				} else {
                     c.localPosition = rect.GetPostion(c.pivot);
 
-					size = CompSize(size, itemNext);
+					size = CompSize(size, rect.GetPostion(Vector2.one - pivot));
 				}
 			}
 			return size;

@@ -38,7 +38,7 @@ namespace Origami
 
         public static float ToSingle(string s)
         {
-            return System.Convert.ToSingle(s);
+            return System.Convert.ToSingle(s, System.Globalization.CultureInfo.InvariantCulture);
         }
         //转换成镶嵌字符串列表
         public static List<OString> ToList(string s, string p)
@@ -64,9 +64,7 @@ namespace Origami
             {
                 int pindex = ss[i].IndexOf(pro);
                 if (pindex < 0) continue;
-                // Skips one character after the key, so a pro longer than one character leaves its
-                // tail on the value.
-                c.Add(ss[i].Substring(0, pindex), new OString(ss[i].Substring(pindex + 1)));
+                c.Add(ss[i].Substring(0, pindex), new OString(ss[i].Substring(pindex + pro.Length)));
             }
             return c;
         }

@@ -224,9 +224,7 @@ namespace Origami
             {
                 if (!base.font.dynamic)
                 {
-                    // Both sizes are ints, so this is integer division. For example, 30/16 = 1,
-                    // and 12/16 = 0, which adds no extra line.
-                    var scaleFactor = fontSize / base.font.fontSize;
+                    var scaleFactor = (float)fontSize / base.font.fontSize;
                     var lineHeight = font.lineHeight  * scaleFactor;
                     // Non-dynamic fonts get one scaled line height added to the base preferred
                     // height.

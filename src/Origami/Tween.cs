@@ -57,9 +57,8 @@ namespace Origami {
         }
 
         public bool UpdateTween() {
-            // With _ignoreTimeScale the fixed step is used each frame instead of the scaled frame
-            // time.
-            _process += _forward * (_ignoreTimeScale ? Time.fixedDeltaTime : Time.deltaTime);
+            // With _ignoreTimeScale the unscaled frame time is used instead of the scaled one.
+            _process += _forward * (_ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime);
             RunOnPerTime();
             if (_process < 0 || _process > _duration) {
                 EndTween();

@@ -11,6 +11,7 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
@@ -19,12 +20,13 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledTime += dt;
+            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
         }
         internal static void ResetAll()
         {
-            time = deltaTime = unscaledTime = 0;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
             frameCount = 0;

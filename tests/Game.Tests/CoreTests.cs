@@ -82,7 +82,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ScaleParticles_scales_sizes_by_the_scale_vector_length()
+        public void ScaleParticles_scales_sizes_by_ScaleSize()
         {
             var g = new GameObject("fx");
             var p = Child(g, "p");
@@ -91,8 +91,8 @@ namespace Game.Tests
             p.AddComponent<ParticleSystemRenderer>().lengthScale = 1f;
             g.AddComponent<ScaleParticles>().ScaleSize = 2f;
             EngineLoop.Step(0.1f);
-            Assert.Equal(2f * Mathf.Sqrt(12f), ps.startSize, 3);
-            Assert.Equal(Mathf.Sqrt(12f), p.GetComponent<ParticleSystemRenderer>().lengthScale, 3);
+            Assert.Equal(4f, ps.startSize, 3);
+            Assert.Equal(2f, p.GetComponent<ParticleSystemRenderer>().lengthScale, 3);
         }
 
         [Fact]
@@ -199,6 +199,7 @@ namespace Game.Tests
                 var c = new GameObject("c" + i, typeof(RectTransform));
                 c.transform.SetParent(g.transform, false);
                 kids.Add((RectTransform)c.transform);
+                kids[i].sizeDelta = new Vector2(50, 50);
             }
             kids[3].gameObject.SetActive(false);
             var s = g.AddComponent<OSort>();
@@ -207,6 +208,15 @@ namespace Game.Tests
             Assert.Equal(new Vector3(25, -25, 0), kids[0].localPosition);
             Assert.Equal(new Vector3(75, -25, 0), kids[1].localPosition);
             Assert.Equal(new Vector3(25, -75, 0), kids[2].localPosition);
+
+            // Centred, one line of three is centred on the origin in each mode.
+            foreach (var (isNum, useCell) in new[] { (true, true), (true, false), (false, true), (false, false) })
+            {
+                s.IsNum = isNum; s.IsUseCell = useCell; s.MaxNum = 3; s.MaxWidth = 200; s.IsCenterX = s.IsCenterY = true;
+                s.Sort();
+                Assert.Equal(new Vector3(-50, 0, 0), kids[0].localPosition);
+                Assert.Equal(new Vector3(50, 0, 0), kids[2].localPosition);
+            }
         }
 
         [Fact]
@@ -220,6 +230,10 @@ namespace Game.Tests
             Assert.Equal(7, kd.Get("mp", 7));
             Assert.Equal(new Vector2(1, 2), kd.Get("pos", Vector2.zero));
             Assert.Equal(new List<string> { "a", "b" }, kd.Get("tags", new List<string>()));
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { Assert.Equal(new Vector2(1.5f, 2), OString.ToVector2("1.5,2", ",")); }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]

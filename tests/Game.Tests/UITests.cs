@@ -149,6 +149,12 @@ namespace Game.Tests
             c.RePlay(true);
             Run(1.3f);
             Assert.Equal(13f, seen.Last(), 3);
+
+            Time.timeScale = 0.5f;
+            s._ignoreTimeScale = true;
+            s.RePlay(true);
+            Run(0.5f);
+            Assert.Equal(1f, g.transform.localScale.x, 3);
         }
 
         [Fact]
