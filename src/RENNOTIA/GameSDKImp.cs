@@ -226,8 +226,7 @@ namespace RENNOTIA
         /// </summary>
         public static void CheckIPAddress(ref String server, ref AddressFamily addressFamily)
         {
-            // The first resolved address replaces server, and addressFamily is set to InterNetwork
-            // whatever that address's family is.
+            // The first resolved address replaces server, and addressFamily is set to its family.
             IPAddress[] serverAddr = Dns.GetHostAddresses(server);
             if (serverAddr == null || serverAddr.Length == 0)
             {
@@ -236,7 +235,7 @@ namespace RENNOTIA
                 return;
             }
             server = serverAddr[0].ToString();
-            addressFamily = AddressFamily.InterNetwork;
+            addressFamily = serverAddr[0].AddressFamily;
 
             Debug.LogFormat("Connecting to {0}, protocol {1}", server, addressFamily);
         }

@@ -221,6 +221,9 @@ namespace RENNOTIA
                     // Advances from the planned time, not the current time, so lateness does not
                     // add up over runs.
                     _temp._nextTime += _temp._interval;
+                    // A zero interval runs once a frame, not again in the same pass.
+                    if (_temp._interval <= 0)
+                        _temp._nextTime = Time.unscaledTime;
 
                     if (_timerGs.Count == 0)
                     {

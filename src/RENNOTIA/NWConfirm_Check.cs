@@ -29,8 +29,8 @@ namespace RENNOTIA
         public static string _okDes = string.Empty;
         public static string _noDes = string.Empty;
         /// <summary>
-        /// Each callback is cleared after it runs once, so a reused instance never replays an
-        /// earlier caller's action.
+        /// Each callback is cleared before it runs once, so a reused instance never replays an
+        /// earlier caller's action, and a callback may set the next dialog's.
         /// </summary>
         public static Action _acOK = null;
         public static Action _acNO = null;
@@ -131,19 +131,22 @@ namespace RENNOTIA
                     // The close button counts as a "no" answer, but only the no callback is
                     // cleared, so a pending OK action carries over to the next Show unless it is
                     // replaced.
-                    if (_acNO != null) _acNO();
+                    Action acClose = _acNO;
                     _acNO = null;
+                    if (acClose != null) acClose();
                     break;
                
                 case "_btnNO":
                     Close();
-                    if (_acNO != null) _acNO();
+                    Action acNO = _acNO;
                     _acNO = null;
+                    if (acNO != null) acNO();
                     break;
                 case "_btnOK":
                     Close();
-                    if (_acOK != null) _acOK();
+                    Action acOK = _acOK;
                     _acOK = null;
+                    if (acOK != null) acOK();
                     break;
                 default:
                     break;

@@ -101,8 +101,9 @@ namespace RENNOTIA
                     break;
                 case "_btnCheck":
                     Close();
-                    if (_acCheck != null) _acCheck();
+                    Action acCheck = _acCheck;
                     _acCheck = null;
+                    if (acCheck != null) acCheck();
                     break;
                 default:
                     break;

@@ -221,6 +221,7 @@ namespace RENNOTIA
                     StartCoroutine(GetServerInfo(endFn));
                 }, false);
 
+                wr.Dispose();
                 yield break;
             }
             if (wr.isDone)
@@ -229,6 +230,7 @@ namespace RENNOTIA
                 Debug.Log( text);
                 NUpdate.Init(text);
             }
+            wr.Dispose();
             endFn();
         }
 
@@ -250,15 +252,18 @@ namespace RENNOTIA
                     StartCoroutine(GetUpdateInfo(url, endFn));
                 }, false);
 
+                wr.Dispose();
                 yield break;
             }
             if (wr.isDone)
             {
                 byte[] str = wr.downloadHandler.data;
+                wr.Dispose();
                 endFn(str);
                 yield break;
             }
 
+            wr.Dispose();
             StartCoroutine(GetUpdateInfo(url, endFn));
         }
         #endregion

@@ -66,7 +66,10 @@ namespace RENNOTIA
         }
         public void Dispose()
         {
-            _actions.Clear();
+            lock (_actions)
+            {
+                _actions.Clear();
+            }
         }
         public void Update()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -26,6 +27,7 @@ namespace RENNOTIA {
 
            
             var lineVers = new List<LineVer>() {new LineVer()};
+            var rows = text.cachedTextGenerator.lines;
 
             for (int i = 0; i < vertexs.Count; i += 6) {
                 var fontVer = new FontVer(vertexs[i], vertexs[i + 1], vertexs[i + 2], vertexs[i + 3],vertexs[i + 4],vertexs[i + 5]);
@@ -33,6 +35,11 @@ namespace RENNOTIA {
                 // Assumes one 6-vertex quad per character of text.text, newlines included; when
                 // the mesh and the string differ in length the indexing does not line up.
                 var character = text.text[i / 6];
+
+                // A row that the text wrapped into starts a new line.
+                if (lineVers[lineVers.Count - 1].fonts.Count > 0 && rows.Any(r => r.startCharIdx == i / 6)) {
+                    lineVers.Add(new LineVer());
+                }
 
                 // A newline glyph stays on its own line, and later glyphs start a new line.
                 if(!lineVers[lineVers.Count - 1].AddFont(fontVer, character)) {

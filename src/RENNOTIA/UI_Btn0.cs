@@ -80,10 +80,9 @@ namespace RENNOTIA
                         _ani._playStyle = Tween.PlayStyle.Once;
                         _ani._animationCurve = OManager0.AniCurve.Type1;
                     }
-                    // Added only when moving from no tween to a tween, so setting true twice does
-                    // not add a second hook.
-                    _btn.onPress.Add(OnBtnPress);
                 }
+                // The listener adds a hook once, so setting true twice does not add a second hook.
+                _btn.onPress.Add(OnBtnPress);
             }
         }
 

@@ -75,7 +75,7 @@ namespace RENNOTIA
 		/// <value>The gray.</value>
 		public bool IsGray
 		{
-			get {  return _img.material != null; }
+			get {  return _img.material.shader.name.EndsWith("_Gray"); }
 			set {
 				if (value == true) {
 					if (m_gray == null) {
@@ -252,8 +252,11 @@ namespace RENNOTIA
                         yield return new WaitForEndOfFrame();
                     }
 
-                    s = Sprite.Create(w.texture, new Rect(0, 0, w.texture.width, w.texture.height), new Vector2(0.5f, 0.5f));
-                    _dictTemp.Add(url, s);
+                    if (string.IsNullOrEmpty(w.error))
+                    {
+                        s = Sprite.Create(w.texture, new Rect(0, 0, w.texture.width, w.texture.height), new Vector2(0.5f, 0.5f));
+                        _dictTemp.Add(url, s);
+                    }
                     _dictTempOnEnd[url].Run();
                     _dictTempOnEnd.Remove(url);
 

@@ -21,6 +21,9 @@ namespace UnityEngine
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
     public enum HorizontalWrapMode { Wrap, Overflow }
+    public struct UILineInfo { public int startCharIdx; }
+    /// <summary>The text's rows as its last layout made them.</summary>
+    public class TextGenerator { public IList<UILineInfo> lines = new List<UILineInfo>(); }
     public enum VerticalWrapMode { Truncate, Overflow }
 
     public class Font : Object
@@ -261,6 +264,16 @@ namespace UnityEngine.UI
                 if (s[i] == '\n') { lines.Add(new List<int>()); x = 0; }
             }
             return lines;
+        }
+        public TextGenerator cachedTextGenerator
+        {
+            get
+            {
+                var g = new TextGenerator();
+                foreach (var l in Lines(rectTransform.rect.width, horizontalOverflow == HorizontalWrapMode.Wrap))
+                    if (l.Count > 0) g.lines.Add(new UILineInfo { startCharIdx = l[0] });
+                return g;
+            }
         }
         float Width(List<int> line) { float w = 0; foreach (var i in line) w += Advance(m_Text[i]); return w; }
 

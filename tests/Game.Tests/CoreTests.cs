@@ -308,6 +308,11 @@ namespace Game.Tests
             g.Remove(my);
             for (int i = 0; i < 5; i++) { EngineLoop.Step(0.1f); g.Update(); }
             Assert.Equal(0, removed);
+            var each = 0;
+            g.Run(0f, -1, d => { if (++each > 5) g.Remove(d); }, 0f);
+            EngineLoop.Step(0.1f); g.Update();
+            EngineLoop.Step(0.1f); g.Update();
+            Assert.Equal(2, each);
         }
 
         [Fact]

@@ -166,6 +166,10 @@ namespace Game.Tests
                 "[QDK] callFunction FUNC_TYPE_PAUSE", "[Toast] 提示", "[OpenUrl] http://127.0.0.1/help" })
                 Assert.True(Has("Log: " + l), l);
             Assert.Equal(("standin", 1, "game"), (NSDK0.ChannelName(), NSDK0.ChannelType(), NSDK0.GetConfigValue("appId")));
+            string host = "::1";
+            var family = System.Net.Sockets.AddressFamily.InterNetwork;
+            GameSDKImp.CheckIPAddress(ref host, ref family);
+            Assert.Equal(("::1", System.Net.Sockets.AddressFamily.InterNetworkV6), (host, family));
         }
     }
 }

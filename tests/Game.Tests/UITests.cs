@@ -44,7 +44,14 @@ namespace Game.Tests
                 EventSystem.Click(w._t.Find(btn).gameObject);
                 Assert.False(w._g.activeSelf);
             }
-            Assert.Equal(new[] { "ok", "no", "no" }, calls);
+            // A callback that opens the next dialog keeps that dialog's callback.
+            foreach (var btn in new[] { "_btnOK", "_btnNO" })
+            {
+                OManager0.Confirm.Check("一", () => OManager0.Confirm.Check("二", () => calls.Add("ok2")), () => OManager0.Confirm.Check("二", null, () => calls.Add("no2")));
+                EventSystem.Click(NWConfirm_Check.I._t.Find(btn).gameObject);
+                EventSystem.Click(NWConfirm_Check.I._t.Find(btn).gameObject);
+            }
+            Assert.Equal(new[] { "ok", "no", "no", "ok2", "no2" }, calls);
         }
 
         [Fact]
@@ -64,6 +71,10 @@ namespace Game.Tests
             EventSystem.Click(w._btnClose._g);
             Assert.Equal(1, checks);
             Assert.False(w._g.activeSelf);
+            OManager0.Confirm.Tip("一", () => OManager0.Confirm.Tip("二", () => checks += 10));
+            EventSystem.Click(w._btnCheck._g);
+            EventSystem.Click(w._btnCheck._g);
+            Assert.Equal(11, checks);
         }
 
         [Fact]
@@ -171,6 +182,10 @@ namespace Game.Tests
             Assert.Equal((255, 0), (v[0].color.r, v[0].color.b));
             Assert.Equal((0, 255), (v[2].color.r, v[2].color.b));
             Assert.Equal(v[1].position.x + 2, v[6].position.x, 3);
+            var wrap = Make(". RectTransform Text TextSpacing TextSpacing._textSpacing=2 Text.fontSize=10 Text.alignment=MiddleCenter RectTransform.sizeDelta=12,100").GetComponent<Text>();
+            wrap.text = "aaaa";
+            EngineLoop.Step(0.1f);
+            Assert.Equal((-6.5f, -6.5f), (wrap.meshVertices[0].position.x, wrap.meshVertices[12].position.x));
 
             var italic = Make(". RectTransform Text TextItalic Text.fontSize=10").GetComponent<Text>();
             italic.text = "ab";

@@ -182,9 +182,9 @@ namespace Game.Tests
                 ico.Snap();
                 Assert.Equal(new Vector2(7, 9), ico.Size);
                 ico.IsGray = true;
-                Assert.Equal("UI/Default_Gray", g.GetComponent<OImage>().material.shader.name);
+                Assert.Equal(("UI/Default_Gray", true), (g.GetComponent<OImage>().material.shader.name, ico.IsGray));
                 ico.IsGray = false;
-                Assert.Equal("UI/Default", g.GetComponent<OImage>().material.shader.name);
+                Assert.Equal(("UI/Default", false), (g.GetComponent<OImage>().material.shader.name, ico.IsGray));
             }
             finally { srv.Stop(); }
         }
