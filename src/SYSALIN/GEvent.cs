@@ -181,9 +181,7 @@ namespace SYSALIN
                 return null;
             }
             object r;
-            // Unlike HasExt this does not guard a null Ext table, so call HasExt first when the
-            // reply may carry none.
-            if (_cmd.Ext.TryGetValue(name, out r))
+            if (_cmd.Ext != null && _cmd.Ext.TryGetValue(name, out r))
             {
                 return r;
             }

@@ -422,12 +422,13 @@ namespace SYSALIN
             //用事件名提取事件回数
             lock (_lockObj)
             {
-                // The list is read outside the lock, so a subscription change on another thread
-                // during this loop can throw or skip entries.
                 if (!_data_eventID.TryGetValue(eventID, out l))
                 {//事件不存在}
                     return;
                 }
+                // A copy is read outside the lock, so a subscription change on another thread
+                // cannot change the list during the loop.
+                l = new List<GEventRun>(l);
             }
             GEventRun es;
             for (int i = 0; i < l.Count; i++)
@@ -448,6 +449,7 @@ namespace SYSALIN
                 {//事件不存在}
                     return;
                 }
+                l = new List<GEventRun>(l);
             }
             GEventRun es;
             for (int i = 0; i < l.Count; i++)

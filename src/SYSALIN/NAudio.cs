@@ -103,7 +103,7 @@ namespace SYSALIN
         /// </summary>
         void PlayOneShot_LoadEnd(AudioClip e)
         {
-            _au.PlayOneShot(e, _au.volume);
+            _au.PlayOneShot(e);
         }
 
         public void PlayOneShot(string id)

@@ -40,10 +40,12 @@ namespace SYSALIN
             if (www.assetBundle == null)
             {
                 EndLoad_OnError(string.Empty);
+                www.Dispose();
                 yield break;
             }
             // Only the bundle's main asset is kept.
             _d._dataU = www.assetBundle.mainAsset;
+            www.assetBundle.Unload(false);
             www.Dispose();
             EndLoad();
         }

@@ -37,8 +37,14 @@ namespace SYSALIN
                 yield break;
             }
             yield return www;
-            // Both flags are true, so the clip is 3D and streamed.
-            _d._dataU = www.GetAudioClip(true, true);
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                EndLoad_OnError(www.error);
+                www.Dispose();
+                yield break;
+            }
+            // The clip is 3D and not streamed, so it stays whole after the request is disposed.
+            _d._dataU = www.GetAudioClip(true, false);
             www.Dispose();
             EndLoad();
         }

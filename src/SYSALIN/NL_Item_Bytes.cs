@@ -57,9 +57,14 @@ namespace SYSALIN
                     }
                     break;
                 default://其它线程加载
-                    // WWW errors are not checked; a failed request leaves empty or null bytes.
                     WWW www = new WWW(_d._fullPath_www);
                     yield return www;
+                    if (!string.IsNullOrEmpty(www.error))
+                    {
+                        EndLoad_OnError(www.error);
+                        www.Dispose();
+                        yield break;
+                    }
                     _d._dataO = www.bytes;
                     www.Dispose();
                     break;

@@ -34,9 +34,15 @@ namespace SYSALIN
                 yield break;
             }
             yield return www;
-            // The asset is looked up by the short path inside the bundle; a null bundle throws
-            // here outside any try.
+            if (www.assetBundle == null)
+            {
+                EndLoad_OnError(string.Empty);
+                www.Dispose();
+                yield break;
+            }
+            // The asset is looked up by the short path inside the bundle.
             _d._dataU = www.assetBundle.LoadAsset<BehaviorDesigner.Runtime.ExternalBehaviorTree>(_d._path);
+            www.assetBundle.Unload(false);
             www.Dispose();
             EndLoad();
         }

@@ -35,10 +35,12 @@ namespace SYSALIN
             if (www.assetBundle == null)
             {
                 EndLoad_OnError(string.Empty);
+                www.Dispose();
                 yield break;
             }
             // Only the main asset is taken; other objects in the bundle are dropped.
             _d._dataU = www.assetBundle.mainAsset;//这里只取主体对象
+            www.assetBundle.Unload(false);
             www.Dispose();
             EndLoad();
         }

@@ -38,9 +38,11 @@ namespace SYSALIN
             if (www.assetBundle == null)
             {
                 EndLoad_OnError(string.Empty);
+                www.Dispose();
                 yield break;
             }
             _d._dataU = www.assetBundle.mainAsset;
+            www.assetBundle.Unload(false);
             www.Dispose();
             EndLoad();
         }

@@ -37,7 +37,12 @@ namespace SYSALIN
                     yield break;
                 }
                 yield return www;
-                // Download errors are not checked; a failed request gives empty text.
+                if (!string.IsNullOrEmpty(www.error))
+                {
+                    EndLoad_OnError(www.error);
+                    www.Dispose();
+                    yield break;
+                }
                 _d._dataO = www.text;
                 www.Dispose();
             }

@@ -35,7 +35,12 @@ namespace SYSALIN
                 yield break;
             }
             yield return www;
-            // A failed download gives whatever WWW returns for texture, with no error reported.
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                EndLoad_OnError(www.error);
+                www.Dispose();
+                yield break;
+            }
             _d._dataU = www.texture;
             www.Dispose();
             EndLoad();

@@ -64,9 +64,10 @@ namespace SYSALIN
                 // Requests are resent every 3 time units until all the data arrives. Any previous
                 // timer is removed so only one ever runs.
                 _tm_Check = RENNOTIA.NApp._timerG.RunDelay_My (3, CheckCmd);
-                SUI.LoadNet_Add();
 
+                // The loading indicator is raised once per waiting loader, so a reload adds none.
                 if(_cache.Contains(this)==false){
+                    SUI.LoadNet_Add();
                     _cache.Add(this);
                 }
                 int sessionE;

@@ -120,7 +120,9 @@ namespace SYSALIN
         /// </summary>
         void End()
         {
-            SUI.I._swCmding.Remove(_id);
+            if(SUI.I!=null){
+                SUI.I._swCmding.Remove(_id);
+            }
             if(_onEnd!=null){
                 _onEnd();
             }

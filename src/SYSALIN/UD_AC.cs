@@ -95,7 +95,7 @@ namespace SYSALIN
             UD_AC r;
             if (_data.TryGetValue(name, out r))
             {
-                endFn(r.GetAction(s[1]));
+                if (endFn != null) endFn(r.GetAction(s[1]));
                 return;
             }
             UD_AC.GetE(name, (UD_AC e)=>
@@ -104,7 +104,7 @@ namespace SYSALIN
                 {
                     _data.Add(name, e);
                 }
-                endFn(e.GetAction(s[1]));
+                if (endFn != null) endFn(e.GetAction(s[1]));
             });
         }
 

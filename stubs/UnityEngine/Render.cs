@@ -89,6 +89,7 @@ namespace UnityEngine
         public void UnPause() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
         public void PlayOneShot(AudioClip c, float volumeScale) { lastOneShot = c; }
+        public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
     }
 
     public static class Microphone

@@ -53,6 +53,7 @@ namespace Game.Tests
                 case "anim": NRes.Load_AnimationClip(path, e => got.Add(e)); break;
                 case "prefab": NRes.Load_RItem(path, e => got.Add(e)); break;
                 case "material": NRes.Load(path, NResType.Material, e => got.Add(e._dataU)); break;
+                case "tree": NRes.Load(path, NResType.ExternalBehaviorTree, e => got.Add(e._dataU)); break;
                 case "ab": NRes.LoadAB(path, e => got.Add(e)); break;
             }
             Assert.True(RunUntil(() => got.Count > 0));
@@ -123,6 +124,18 @@ namespace Game.Tests
             Application.platform = RuntimePlatform.OSXPlayer;
             Assert.Equal(new object[] { null }, LoadAll("bytes", "none.bytes"));
             Assert.Single(Log);
+            Application.platform = RuntimePlatform.WindowsPlayer;
+            var srv = new GameServerStandIn.UpdateServer(0, _data + "/StreamingAssets");
+            try
+            {
+                foreach (var kind in new[] { "text", "bytes", "texture", "audio", "tree" })
+                {
+                    Log.Clear();
+                    Assert.Equal(new object[] { null }, LoadAll(kind, srv.Url + "none." + kind));
+                    Assert.Single(Log);
+                }
+            }
+            finally { srv.Stop(); }
         }
 
         [Fact]

@@ -68,6 +68,9 @@ namespace Game.Tests
             CheckHero(Load("hero"));
 
             UD_Action lib = null;
+            UD_AC_M.Get("Com/skill9");
+            Assert.True(RunUntil(() => UD_AC_M._data.ContainsKey("Com")));
+            UD_AC_M.Get("Com/skill9");
             UD_AC_M.Get("Com/skill9", e => lib = e);
             Assert.True(RunUntil(() => lib != null));
             Assert.Equal((9, 5f), (lib.acID, lib.range));

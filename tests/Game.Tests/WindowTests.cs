@@ -67,7 +67,8 @@ namespace Game.Tests
             Assert.False(opened);
             Assert.True(UIRoot.I.Root_Net.Find("loadNet").gameObject.activeSelf);
             Run(3.2f);
-            Assert.Equal(new[] { 3001, 3001 }, asked);
+            SDataLoader.ReLoad();
+            Assert.Equal(new[] { 3001, 3001, 3001 }, asked);
             SessionHelper0.Cmd(CmdSender.ToE(3001, new OctetsStream().Marshal(0)));
             Assert.True(RunUntil(() => opened));
             var w = (SComWindow_Debug)SUI.I.GetWindow(Bag);

@@ -120,8 +120,9 @@ namespace Game.Tests
             SCode.Set_NoMsg_ErrID(2000001, true);
             e.ShowCodeDes();
             Assert.Equal(new[] { 2000001 }, shown);
-            var local = new GEvent { _event = new GEventRun() };
+            var local = new GEvent { _event = new GEventRun(), _cmd = new CmdSender() };
             Assert.True(local.IsOK && local.IsOK_0 && local.No == 0);
+            Assert.Null(local.Ext("gold"));
             SCode._autoShowErrDes.Clear(); SCode._noMsg_ErrID.Clear(); SCode.F_ShowCodeDes = null;
         }
 
