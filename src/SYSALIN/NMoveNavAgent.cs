@@ -27,6 +27,8 @@ namespace SYSALIN
 				return;
 			}
 			//*_cc goto aimpos
+			// Stop disables the agent; a path is only found on an active one.
+			_cc.enabled = true;
 			if (!_cc.CalculatePath(aimPos, _path_new))
 			{//无效路径，不刷新终点
 				return;
@@ -52,9 +54,10 @@ namespace SYSALIN
 			if (_pathID_c != _pathID_new)
 			{
 				_pathID_c = _pathID_new;
-				// Both fields then refer to the same NavMeshPath, so a later CalculatePath
-				// overwrites the path being followed.
+				// A new object takes the next calculation, so a failed one leaves the path being
+				// followed as it is.
 				_path_c = _path_new;
+				_path_new = new NavMeshPath();
 				_currentWaypoint = 0;
 			}
 			if (_path_c == null)
@@ -123,8 +126,11 @@ namespace SYSALIN
 					s *= Time.deltaTime;
 				}
 			}
-			// Step length is speed times frame time; with no NPlayerCamera it stays the raw
-			// _moveSpeed.
+			else
+			{
+				s *= Time.deltaTime;
+			}
+			// Step length is speed times frame time.
 			_lookPos = _lookPos.normalized * s;
 			if (_lookPos == Vector3.zero)
 			{

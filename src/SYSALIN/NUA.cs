@@ -161,10 +161,8 @@ namespace SYSALIN
                     else
                     {
                         // The paired equivalent takes over at the current progress. For example,
-                        // switching hit1 to hit2 at 0.4 keeps 0.4, although Animator.Update here
-                        // takes a time step.
-                        this._ac.Play(_nameHash);
-                        this._ac.Update(_curAsi.normalizedTime);
+                        // switching hit1 to hit2 at 0.4 keeps 0.4.
+                        this._ac.Play(_nameHash, 0, _curAsi.normalizedTime);
                     }
                     return;
                 }

@@ -553,8 +553,7 @@ namespace SYSALIN{
 			if(_NotCan_HitBack_time>Time.time){return false;}
 
 			_ua.GetCurAsi();
-			// The per-instance _acP_NotCan_HitBack set is not checked here. Only the shared table
-			// and ActionCanBreak decide.
+			if(_acP_NotCan_HitBack.ContainsKey(_ua._curAcHash)){return false;}
 			if(!_ac_Can_HitBack.ContainsKey(_ua._curAcHash)){return false;}
 			return ActionCanBreak();
 		}

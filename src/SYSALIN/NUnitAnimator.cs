@@ -27,7 +27,6 @@ namespace SYSALIN
         {
             InitNUA();
             _u = u;
-            // Everything after this dereferences _ac, so a missing Animator component throws here.
             _ac = gameObject.GetComponent<Animator>();
             if (_ac != null)
             {
@@ -41,7 +40,10 @@ namespace SYSALIN
             {
                 Debug.LogError("动作文件丢失/未配置：" + _u.name);
             }
-            _ac.applyRootMotion = false;
+            if (_ac != null)
+            {
+                _ac.applyRootMotion = false;
+            }
             _action = new NUA_Action(this);
             _speed = new NUA_Speed(this);
             Init_Attack();

@@ -163,9 +163,8 @@ namespace SYSALIN {
     private void Reset0_BeHitEf() {
       Material m;
       for (int i = 0; i < _render.Length; i++) {
-        // A destroyed renderer stops the whole reset, so renderers after it keep their current
-        // values.
-        if (_render[i] == null) { return; }
+        // A destroyed renderer is skipped; the ones after it are still reset.
+        if (_render[i] == null) { continue; }
         m = _render[i].material;
         m.SetColor("_FresnelColor", Color.red);
         m.SetFloat("_Fresnel", 0);
@@ -332,9 +331,11 @@ namespace SYSALIN {
       // overlapping the ground; subtracting the threshold makes _groundH about 0 when standing.
       _groundRay.origin = _t.position + Vector3.up * (_airborneThreshold + _cap.radius);
       _groundRay.direction = Vector3.down;
-      // A miss leaves the old hit data or zero distance, so _groundH can read as -0.4 when nothing
-      // lies below within 8 units.
-      Physics.SphereCast(_groundRay, _cap.radius, out _groundHit, 8f, NLayer._Ground);
+      // Nothing below within 8 units reads as the greatest height a hit can give.
+      if (!Physics.SphereCast(_groundRay, _cap.radius, out _groundHit, 8f, NLayer._Ground)) {
+        _groundH = 8f - _airborneThreshold;
+        return;
+      }
       _groundH = _groundHit.distance - _airborneThreshold;
     }
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using SYSALIN;
 using ZEx;
+using System.Globalization;
 namespace SYSALIN
 {
     /// <summary>
@@ -124,7 +125,7 @@ namespace SYSALIN
                     {
                         string sactiveName = nx.Attributes["name"].Value.Trim();
                         int acID = SYSALIN.NUA.GetUA_ID(sactiveName);
-                        float speed = System.Convert.ToSingle(nx.Attributes["speed"].Value.Trim());
+                        float speed = System.Convert.ToSingle(nx.Attributes["speed"].Value.Trim(), CultureInfo.InvariantCulture);
                         if (acID == 0)
                         {
                             Debug.LogError(string.Format("ActionSpeeds 配置错误{0}，动作不存在：{1}",NResPath.P_Unit_Xml(name), sactiveName));
@@ -210,19 +211,19 @@ namespace SYSALIN
                 switch (nx.Name)
                 {
                     case "MoveSpeed":
-                        _moveSpeed = System.Convert.ToSingle(nx.InnerText.Trim());
+                        _moveSpeed = System.Convert.ToSingle(nx.InnerText.Trim(), CultureInfo.InvariantCulture);
                         break;
                     case "MoveFrameTotal":
                         _moveFrameTotal = System.Convert.ToInt32(nx.InnerText.Trim());
                         break;
                     case "AttackRange":
-                        _attackRange = System.Convert.ToSingle(nx.InnerText.Trim());
+                        _attackRange = System.Convert.ToSingle(nx.InnerText.Trim(), CultureInfo.InvariantCulture);
                         break;
                     case "NormalAttackMax":
                         _normalAttackMax = System.Convert.ToInt32(nx.InnerText.Trim());
                         break;
                     case "Mass":
-                        _mass = System.Convert.ToSingle(nx.InnerText.Trim());
+                        _mass = System.Convert.ToSingle(nx.InnerText.Trim(), CultureInfo.InvariantCulture);
                         break;
                     case "Arm1":
                         _Arm1 = nx.InnerText.Trim();
@@ -231,7 +232,7 @@ namespace SYSALIN
                         _Arm2 = nx.InnerText.Trim();
                         break;
                     case "LoseArm":
-                        _LoseArm = System.Convert.ToSingle(nx.InnerText.Trim());
+                        _LoseArm = System.Convert.ToSingle(nx.InnerText.Trim(), CultureInfo.InvariantCulture);
                         break;
                 }
             }
@@ -270,7 +271,7 @@ namespace SYSALIN
             NUnitData r;
             if (_data.TryGetValue(name, out r))
             {
-                endFn(r);
+                if (endFn != null) endFn(r);
                 return;
             }
             NUnitData.GetE(name, (NUnitData e)=>
@@ -279,7 +280,7 @@ namespace SYSALIN
                 {
                     _data.Add(name, e);
                 }
-                endFn(e);
+                if (endFn != null) endFn(e);
             });
         }
 

@@ -67,6 +67,8 @@ namespace SYSALIN {
           x = 0;
         }
       }
+      // A partial last row counts as a row.
+      int rows = x > 0 ? y + 1 : y;
       // With more than one row the X width is a full row, otherwise only the filled count.
       if (y > 0) {
         x = xN;
@@ -77,10 +79,8 @@ namespace SYSALIN {
       else {
         _fixX = 0;
       }
-      // y counts completed rows, so a partial last row is not counted: 5 items at xN 2, dis 1 give
-      // rows at 0,1,2 but _fixY is -0.5, leaving the grid off centre.
-      if (y > 1) {
-        _fixY = -1 * (y- 1) * dis * 0.5f;
+      if (rows > 1) {
+        _fixY = -1 * (rows- 1) * dis * 0.5f;
       } else {
         _fixY = 0;
       }

@@ -58,8 +58,10 @@ namespace SYSALIN
           break;
         case NEmHitType.hitFollow:
           _hitFollow.UpdateMy();
-          // Returns so a dragged unit is not also moved by the launch logic.
-          return;
+          // Returns so a dragged unit is not also moved by the launch logic; after the drag a
+          // launched unit flies on.
+          if (_hitFollow.IsPlaying()) { return; }
+          break;
       }
       _hitFly.UpdateMy();
     }
@@ -355,6 +357,7 @@ namespace SYSALIN
     }
     void Sky_End() {
       if (!_isPlaying) { return; }
+      _p.SetFlyLayer(false);
       _isPlaying = false;
     }
     void HitFlyFloor() {

@@ -1,4 +1,5 @@
 using System.Xml;
+using System.Globalization;
 namespace SYSALIN
 {
     public class NXmlNode
@@ -54,7 +55,7 @@ namespace SYSALIN
             var attr = c.Attributes[name];
             if (attr != null)
             {
-                e = System.Convert.ToSingle(attr.Value.Trim());
+                e = System.Convert.ToSingle(attr.Value.Trim(), CultureInfo.InvariantCulture);
             }
         }
         public static void GetValue(XmlNode c, string name, ref double e)
@@ -62,7 +63,7 @@ namespace SYSALIN
             var attr = c.Attributes[name];
             if (attr != null)
             {
-                e = System.Convert.ToDouble(attr.Value.Trim());
+                e = System.Convert.ToDouble(attr.Value.Trim(), CultureInfo.InvariantCulture);
             }
         }
         public static void GetValue(XmlNode c, string name, ref string e)

@@ -286,6 +286,11 @@ namespace SYSALIN
         }
         private static void Get2(AnimationClip e, UD_Action ac, Action<AnimationClip> endFn)
         {
+            if (e == null)
+            {
+                endFn(e);
+                return;
+            }
             AnimationEvent ae = new AnimationEvent();
             ae.functionName = "AniStart";
             ae.stringParameter = ac.name;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 #pragma warning disable 0168
 
 namespace SYSALIN
@@ -91,37 +92,37 @@ namespace SYSALIN
         public void Bind(XmlNode c, UD_Action e)
         {
             if (c.Attributes["time"] != null) {
-                time = Convert.ToSingle(c.Attributes["time"].Value.Trim());
+                time = Convert.ToSingle(c.Attributes["time"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["dmgR"] != null) {
-                dmgR = Convert.ToSingle(c.Attributes["dmgR"].Value.Trim());
+                dmgR = Convert.ToSingle(c.Attributes["dmgR"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["yzR"] != null) {
-                yzR = Convert.ToSingle(c.Attributes["yzR"].Value.Trim());
+                yzR = Convert.ToSingle(c.Attributes["yzR"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["yzTime"] != null) {
-                yzTime = Convert.ToSingle(c.Attributes["yzTime"].Value.Trim());
+                yzTime = Convert.ToSingle(c.Attributes["yzTime"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["hitFollow"] != null) {
-                hitFollow = Convert.ToSingle(c.Attributes["hitFollow"].Value.Trim());
+                hitFollow = Convert.ToSingle(c.Attributes["hitFollow"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["hitBackMove"] != null) {
-                hitBackMove = Convert.ToSingle(c.Attributes["hitBackMove"].Value.Trim());
+                hitBackMove = Convert.ToSingle(c.Attributes["hitBackMove"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["hitBackShock"] != null) {
-                hitBackShock = Convert.ToSingle(c.Attributes["hitBackShock"].Value.Trim());
+                hitBackShock = Convert.ToSingle(c.Attributes["hitBackShock"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["hitAir"] != null) {
-                hitAir = Convert.ToSingle(c.Attributes["hitAir"].Value.Trim());
+                hitAir = Convert.ToSingle(c.Attributes["hitAir"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["hitFly"] != null) {
-                hitFly = Convert.ToSingle(c.Attributes["hitFly"].Value.Trim());
+                hitFly = Convert.ToSingle(c.Attributes["hitFly"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["hitFly_y"] != null) {
-                hitFly_y = Convert.ToSingle(c.Attributes["hitFly_y"].Value.Trim());
+                hitFly_y = Convert.ToSingle(c.Attributes["hitFly_y"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["hitFly_time"] != null) {
-                hitFly_time = Convert.ToSingle(c.Attributes["hitFly_time"].Value.Trim());
+                hitFly_time = Convert.ToSingle(c.Attributes["hitFly_time"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["hitDirection"] != null) {
                 hitDirection = Convert.ToInt32(c.Attributes["hitDirection"].Value.Trim());

@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 #pragma warning disable 0168
 
 namespace SYSALIN
@@ -46,7 +47,7 @@ namespace SYSALIN
             a.type = UD_Item_Type.attack;
             a.Bind(c, e);
             a.angleType = Convert.ToInt32(c.Attributes["angleType"].Value.Trim());
-            a.range = Convert.ToSingle(c.Attributes["range"].Value.Trim());
+            a.range = Convert.ToSingle(c.Attributes["range"].Value.Trim(), CultureInfo.InvariantCulture);
             NXmlNode.GetValue(c, "forward", ref a.forward);
             NXmlNode.GetValue(c, "sy", ref a.sy);
             NXmlNode.GetValue(c, "sx", ref a.sx);
@@ -58,7 +59,7 @@ namespace SYSALIN
                 a.angle = Convert.ToInt32(c.Attributes["angle"].Value.Trim());
                 break;
                 case 2:
-                a.radius = Convert.ToSingle(c.Attributes["radius"].Value.Trim());
+                a.radius = Convert.ToSingle(c.Attributes["radius"].Value.Trim(), CultureInfo.InvariantCulture);
                 break;
             }
             return a;

@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 #pragma warning disable 0168
 
 namespace SYSALIN
@@ -68,28 +69,28 @@ namespace SYSALIN
                 a.arrowNum = Convert.ToInt32(c.Attributes["arrowNum"].Value.Trim());
             }
             if (c.Attributes["range"] != null) {
-                a.range = Convert.ToSingle(c.Attributes["range"].Value.Trim());
+                a.range = Convert.ToSingle(c.Attributes["range"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["delayTime"] != null) {
-                a.delayTime = Convert.ToSingle(c.Attributes["delayTime"].Value.Trim());
+                a.delayTime = Convert.ToSingle(c.Attributes["delayTime"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["timeT"] != null) {
-                a.timeT = Convert.ToSingle(c.Attributes["timeT"].Value.Trim());
+                a.timeT = Convert.ToSingle(c.Attributes["timeT"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["forward"] != null) {
-                a.forward = Convert.ToSingle(c.Attributes["forward"].Value.Trim());
+                a.forward = Convert.ToSingle(c.Attributes["forward"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["sy"] != null) {
-                a.sy = Convert.ToSingle(c.Attributes["sy"].Value.Trim());
+                a.sy = Convert.ToSingle(c.Attributes["sy"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["sx"] != null) {
-                a.sx = Convert.ToSingle(c.Attributes["sx"].Value.Trim());
+                a.sx = Convert.ToSingle(c.Attributes["sx"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["disMax"] != null) {
-                a.disMax = Convert.ToSingle(c.Attributes["disMax"].Value.Trim());
+                a.disMax = Convert.ToSingle(c.Attributes["disMax"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["degree"] != null) {
-                a.degree = Convert.ToSingle(c.Attributes["degree"].Value.Trim());
+                a.degree = Convert.ToSingle(c.Attributes["degree"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             // Only the exact text "1" counts as true, so "true" or "yes" read as false.
             if (c.Attributes["isThrough"] != null) {
@@ -100,14 +101,14 @@ namespace SYSALIN
                 a.isPositive = c.Attributes["isPositive"].Value.Trim() == "1";
             }
             if (c.Attributes["angle"] != null) {
-                a.angle = Convert.ToSingle(c.Attributes["angle"].Value.Trim());
+                a.angle = Convert.ToSingle(c.Attributes["angle"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             // Defaults to one damage application when absent.
             if (c.Attributes["attackCount"] != null) {
                 a.attackCount = Convert.ToInt32(c.Attributes["attackCount"].Value.Trim());
             }
             if (c.Attributes["speed"] != null) {
-                a.speed = Convert.ToSingle(c.Attributes["speed"].Value.Trim());
+                a.speed = Convert.ToSingle(c.Attributes["speed"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             return a;
         }

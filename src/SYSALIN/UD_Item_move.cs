@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 #pragma warning disable 0168
 
 namespace SYSALIN
@@ -28,11 +29,11 @@ namespace SYSALIN
             a.frameS = Convert.ToInt32(c.Attributes["frameS"].Value.Trim());
             a.frameE = Convert.ToInt32(c.Attributes["frameE"].Value.Trim());
             if (c.Attributes["speed"] != null) {
-                a.speed = Convert.ToSingle(c.Attributes["speed"].Value.Trim());
+                a.speed = Convert.ToSingle(c.Attributes["speed"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             // Start time as a fraction of the action, e.g. frame 15 of 30 gives 0.5.
             a.time = a.frameS * 1f / e.frameTotal;
-            a.move = Convert.ToSingle(c.Attributes["move"].Value.Trim());
+            a.move = Convert.ToSingle(c.Attributes["move"].Value.Trim(), CultureInfo.InvariantCulture);
             // With a speed the duration is distance over speed, e.g. 3 at 6 gives 0.5 s; otherwise
             // frames at 30 per second, e.g. 15 frames give 0.5 s.
             if (a.speed > 0) {

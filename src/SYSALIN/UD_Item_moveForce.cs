@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 #pragma warning disable 0168
 
 namespace SYSALIN
@@ -25,8 +26,8 @@ namespace SYSALIN
             a.Bind(c, e);
             a.frameS = Convert.ToInt32(c.Attributes["frameS"].Value.Trim());
             a.frameE = Convert.ToInt32(c.Attributes["frameE"].Value.Trim());
-            a.timeT = Convert.ToSingle(c.Attributes["timeT"].Value.Trim());
-            a.move = Convert.ToSingle(c.Attributes["move"].Value.Trim());
+            a.timeT = Convert.ToSingle(c.Attributes["timeT"].Value.Trim(), CultureInfo.InvariantCulture);
+            a.move = Convert.ToSingle(c.Attributes["move"].Value.Trim(), CultureInfo.InvariantCulture);
             a.time = a.frameS * 1f / e.frameTotal;
             // Duration counts frames at 30 per second, e.g. frames 10 to 25 give 0.5 s.
             a._moveTime = (a.frameE - a.frameS) / 30f;

@@ -1,5 +1,6 @@
 using System;
 using System.Xml;
+using System.Globalization;
 #pragma warning disable 0168
 
 namespace SYSALIN
@@ -60,22 +61,22 @@ namespace SYSALIN
             a.type = UD_Item_Type.shot;
             a.Bind(c, e);
             if (c.Attributes["forward"] != null) {
-                a.forward = Convert.ToSingle(c.Attributes["forward"].Value.Trim());
+                a.forward = Convert.ToSingle(c.Attributes["forward"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["sy"] != null) {
-                a.sy = Convert.ToSingle(c.Attributes["sy"].Value.Trim());
+                a.sy = Convert.ToSingle(c.Attributes["sy"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["sx"] != null) {
-                a.sx = Convert.ToSingle(c.Attributes["sx"].Value.Trim());
+                a.sx = Convert.ToSingle(c.Attributes["sx"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["timeT"] != null) {
-                a.timeT = Convert.ToSingle(c.Attributes["timeT"].Value.Trim());
+                a.timeT = Convert.ToSingle(c.Attributes["timeT"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["speed"] != null) {
-                a.speed = Convert.ToSingle(c.Attributes["speed"].Value.Trim());
+                a.speed = Convert.ToSingle(c.Attributes["speed"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["disMax"] != null) {
-                a.disMax = Convert.ToSingle(c.Attributes["disMax"].Value.Trim());
+                a.disMax = Convert.ToSingle(c.Attributes["disMax"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             // Only the exact text "1" turns piercing on.
             if (c.Attributes["isThrough"] != null) {
@@ -86,17 +87,17 @@ namespace SYSALIN
                 a.isFlyAim = c.Attributes["isFlyAim"].Value.Trim() == "1";
             }
             if (c.Attributes["degree"] != null) {
-                a.degree = Convert.ToSingle(c.Attributes["degree"].Value.Trim());
+                a.degree = Convert.ToSingle(c.Attributes["degree"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             // Defaults to one projectile per shot.
             if (c.Attributes["arrowNum"] != null) {
                 a.arrowNum = Convert.ToInt32(c.Attributes["arrowNum"].Value.Trim());
             }
             if (c.Attributes["stopTime"] != null) {
-                a.stopTime = Convert.ToSingle(c.Attributes["stopTime"].Value.Trim());
+                a.stopTime = Convert.ToSingle(c.Attributes["stopTime"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             if (c.Attributes["hight"] != null) {
-                a.hight = Convert.ToSingle(c.Attributes["hight"].Value.Trim());
+                a.hight = Convert.ToSingle(c.Attributes["hight"].Value.Trim(), CultureInfo.InvariantCulture);
             }
             return a;
         }

@@ -255,6 +255,7 @@ namespace UnityEngine.AI
         /// <summary>A straight path: the two end corners.</summary>
         public bool CalculatePath(Vector3 target, NavMeshPath path)
         {
+            if (!isActiveAndEnabled) return false;
             path.corners = new[] { transform.position, target };
             return true;
         }

@@ -47,12 +47,18 @@ namespace Game.Tests
             var a3 = d._data["attack3"];
             var nested = (UD_Item_move)a3._data[1]._ex.Single();
             Assert.Equal(0.5f, nested.move);
+            Assert.Equal(0.5f, a3._data.First(i => i.hitFly > 0).hitFly_time);
         }
 
         [Fact]
         public void NUnitDataM_loads_and_caches_a_unit_from_text_or_from_a_bundle()
         {
-            var d = Load("hero");
+            // Decimals in the unit files are read alike whatever the machine's culture.
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            NUnitData d;
+            try { d = Load("hero"); }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
             CheckHero(d);
             Assert.Same(d, Load("hero"));
             Assert.Contains(Log, l => l.StartsWith("Error: hero 未配置攻击距离"));

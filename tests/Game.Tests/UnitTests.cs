@@ -138,6 +138,15 @@ namespace Game.Tests
             u.MoveToPos(new Vector3(-3, 0, 0));
             Run(0.3f);
             Assert.False(u.IsMoving);
+
+            // Planning its own path, a stopped unit walks again at its speed.
+            var p = Unit(new Vector3(10, 0, 0));
+            p._move.IsNavAgentMove = false;
+            p._move.Stop();
+            p.MoveToPos(new Vector3(10, 0, 2.2f));
+            Run(1f);
+            Assert.True(Vector3.Distance(p.transform.position, new Vector3(10, 0, 2.2f)) < 0.1f);
+            Assert.False(p.IsMoving);
         }
 
         [Fact]
@@ -172,6 +181,14 @@ namespace Game.Tests
             Assert.Equal(2f, u.transform.position.x, 1);
             u._hit.Clear();
             Assert.False(u._hit.IsAir());
+
+            // Dragged while in the air, the unit lands once the drag ends.
+            u._hit.Start_HitFly(a, fly);
+            Run(0.25f);
+            u._hit.Start_hitFollow(a.transform, new UD_Item_Base { hitFollow = 0.2f });
+            Run(2f);
+            Assert.False(u._hit.IsAir());
+            Assert.Equal(0f, u.transform.position.y, 2);
         }
 
         [Fact]
@@ -181,6 +198,9 @@ namespace Game.Tests
             Run(0.2f);
             var act = u.Action;
             Assert.True(act.CanMove() && act.CanAttackNormal() && act.CanSkill() && act.CanHit());
+            Assert.True(act.CanHitBack());
+            act.AddAction_NoHitBack(NUA.H_idle);
+            Assert.False(act.CanHitBack());
             act.AddTime_NotCan_Move(0.5f);
             Assert.False(act.CanMove());
             Run(0.6f);
