@@ -6,6 +6,4 @@ using UnityEngine;
 /// </summary>
 public class GameConfig : MonoBehaviour {
     public List<Sprite> _splash = new List<Sprite>();
-    public GameConfig() {
-    }
 }

@@ -9,10 +9,6 @@ namespace Aio
         private byte _index2;
         private readonly byte[] _perm = new byte[256];
 
-        public Arc4Security()
-        {
-        }
-
         public Octets Parameter
         {
             set

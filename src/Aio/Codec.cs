@@ -4,8 +4,6 @@ namespace Aio
 {
     public sealed class MarshalException : System.Exception
     {
-        public MarshalException() : base()
-        { }
     }
 
     public sealed class CodecException : System.Exception

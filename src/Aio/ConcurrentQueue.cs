@@ -4,10 +4,6 @@ namespace Aio
 {
     internal sealed class ConcurrentQueue<T>
     {
-        public ConcurrentQueue()
-        {
-        }
-
         public bool TryDequeue(out T item)
         {
             lock (_obj)

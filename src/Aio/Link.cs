@@ -25,10 +25,6 @@ namespace Aio
             public int outputBufferSize;
             public int recvBufferSize;
             public int sendBufferSize;
-
-            public Builder()
-            {
-            }
         }
 
         public Link(Builder builder)
