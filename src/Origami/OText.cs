@@ -265,16 +265,16 @@ namespace Origami
                 Aio.OctetsStream os = new Aio.OctetsStream(Aio.Octets.Wrap(data));
                 // Layout: a group count, then per group a name, an entry count and key/value
                 // string pairs.
-                int disNum = os.UnmarshalSize();
-                for (int k = 0; k < disNum; k++)
+                int pageNum = os.UnmarshalSize();
+                for (int k = 0; k < pageNum; k++)
                 {
-                    string aAssemblyName = os.UnmarshalString();
+                    string pageName = os.UnmarshalString();
                     int pageSize = os.UnmarshalSize();
                     for (int i = 0; i < pageSize; i++)
                     {
                         // Lookup keys take the form "group@key". For example, group "cg" and key
                         // "exit" give "cg@exit".
-                        string mkey = string.Format("{0}@{1}", aAssemblyName, os.UnmarshalString());
+                        string mkey = string.Format("{0}@{1}", pageName, os.UnmarshalString());
                         string mValue = os.UnmarshalString();
                         // Add throws on a duplicate key, which stops the parse, so endFn is never
                         // called.
