@@ -3,46 +3,6 @@ using System.Collections.Generic;
 
 namespace RENNOTIA
 {
-    public class MAuto0
-    {
-        /// <summary>
-        /// Optional callback run once at the end of Dispose and then dropped; null means nothing
-        /// extra is cleared.
-        /// </summary>
-        public static Action _loaderClearFn = null;
-
-        public static void Init()
-        {
-            SYSALIN.NCode.Run_Static("SG_Debug.MAuto", "Init");
-        }
-
-        public static void Dispose()
-        {
-            SCmd0.Dispose();
-            Session0.Dispose();
-            SessionHelper0.Dispose();
-            SEvent0.Dispose();
-            SSession0.Dispose();
-            SYSALIN.SW_Ico0.Dispose();
-            SYSALIN.SW_Path0.Dispose();
-            SYSALIN.SWData.Dispose();
-            // Runs after every bridge class above has cleared its state, so the clear callback
-            // sees the other tables already emptied; it is nulled so a second Dispose does not run
-            // it again.
-            XData0.Dispose();
-            if (_loaderClearFn != null)
-            {
-                _loaderClearFn();
-                _loaderClearFn = null;
-            }
-        }
-    }
-}
-
-
-
-namespace RENNOTIA
-{
     /// <summary>
     /// Static command bridge; each call goes to SG_Debug.SCmd1 by reflection when NApp.IsDebug,
     /// otherwise through the script layer by name and parameter types.
@@ -263,70 +223,6 @@ namespace RENNOTIA
             }
 
         }
-
-
-    }
-}
-
-
-
-namespace RENNOTIA
-{
-    public class Session0
-    {
-
-
-        private static Type _css;
-        private static ILRuntime.CLR.TypeSystem.IType _css_cli;
-
-        public static void Dispose()
-        {
-            _css = null;
-            _css_cli = null;
-        }
-
-        /// <summary>
-        /// Reads a public static field by name from the session class; throws if Init has not run
-        /// or no field has that name, and returns null, logged only when NDebug._enable, when the
-        /// field holds null.
-        /// </summary>
-        private static object GetV(String s)
-        {
-            object _v;
-            if (NApp.IsDebug)
-            {
-                _v = _css.GetField(s).GetValue(null);
-            }
-            else
-            {
-                _v = _css_cli.ReflectionType.GetField(s).GetValue(null);
-            }
-
-            if (_v == null)
-            {
-                if (NDebug._enable)
-                {
-                    UnityEngine.Debug.Log(String.Format("GetV  Session.{0} =null", s));
-                }
-
-            }
-            return _v;
-        }
-
-
-        public static void Init()
-        {
-            if (NApp.IsDebug)
-            {
-                _css = SYSALIN.SCL.I.GetClassAssembly("SG_Debug.Session");
-            }
-            else
-            {
-                _css_cli = SYSALIN.SCL.I.GetClass("SG_Debug.Session");
-            }
-
-        }
-
 
 
     }
