@@ -50,7 +50,7 @@ namespace RENNOTIA
             }
 
             // 加载预设体
-            NRes.Load_Window(1970294, (e) =>
+            NRes.Load_Window(SW0.Confirm_Check, (e) =>
             {
                 e = GameObject.Instantiate(e);
 

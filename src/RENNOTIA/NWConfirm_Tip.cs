@@ -43,7 +43,7 @@ namespace RENNOTIA
             }
 
             // 加载预设体
-            NRes.Load_Window(1398218, (e) =>
+            NRes.Load_Window(SW0.Confirm_Tip, (e) =>
             {
                 e = GameObject.Instantiate(e);
 

@@ -32,7 +32,7 @@ namespace RENNOTIA
                 }
                 return;
             }
-            NRes.Load_Window(696936, (GameObject e) => {
+            NRes.Load_Window(SW0.Login_Bg, (GameObject e) => {
                 e = UnityEngine.Object.Instantiate(e);
                 e.name = e.name.Replace("(Clone)", string.Empty);
                 I = e.AddComponent<NWLogin_Bg>();

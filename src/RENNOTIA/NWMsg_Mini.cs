@@ -34,7 +34,7 @@ namespace RENNOTIA
             }
 
             // 加载预设体
-            NRes.Load_Window(685692, (e) =>
+            NRes.Load_Window(SW0.Msg_Mini, (e) =>
             {
                 e = GameObject.Instantiate(e);
                 e.name = e.name.Replace("(Clone)", string.Empty);

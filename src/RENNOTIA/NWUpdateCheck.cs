@@ -30,7 +30,7 @@ namespace RENNOTIA
                 return;
             }
 
-            NRes.Load_Window(1388460, (GameObject e) => {
+            NRes.Load_Window(SW0.UpdateCheck, (GameObject e) => {
                 e = UnityEngine.Object.Instantiate(e);
                 e.name = e.name.Replace("(Clone)", string.Empty);
                 I = e.AddComponent<NWUpdateCheck>();

@@ -31,7 +31,7 @@ namespace RENNOTIA
                 return;
             }
 
-            NRes.Load_Window(1689143, (GameObject e) => {
+            NRes.Load_Window(SW0.UpdateSelect, (GameObject e) => {
                 e = UnityEngine.Object.Instantiate(e);
                 e.name = e.name.Replace("(Clone)", string.Empty);
                 I = e.AddComponent<NWUpdateSelect>();

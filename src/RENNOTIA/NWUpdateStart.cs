@@ -35,7 +35,7 @@ namespace RENNOTIA
                 return;
             }
 
-            NRes.Load_Window(1415909, (GameObject e) => {
+            NRes.Load_Window(SW0.UpdateStart, (GameObject e) => {
                 e = UnityEngine.Object.Instantiate(e);
                 e.name = e.name.Replace("(Clone)", string.Empty);
                 I = e.AddComponent<NWUpdateStart>();
