@@ -5,20 +5,18 @@ namespace RENNOTIA
 {
     public class NTime
     {
-        public NTime()
-        { }
         public static DateTime JavaMiniSecendToTime(long t)
         {
-            return new DateTime(t * 10000 + 621356256000000000);
+            return new DateTime(t * TimeSpan.TicksPerMillisecond + 621356256000000000);
         }
         public static long TimeToJavaMiniSecend(DateTime t)
         {
-            return (t.Ticks - 621356256000000000) / 10000;
+            return (t.Ticks - 621356256000000000) / TimeSpan.TicksPerMillisecond;
         }
         //取得总分钟时间
         public static int GetTimeM()
         {
-            return Convert.ToInt32((CData.Time.ToUniversalTime().Ticks - new DateTime(1970, 1, 1).Ticks) / (600000 * 1000));
+            return Convert.ToInt32((CData.Time.ToUniversalTime().Ticks - new DateTime(1970, 1, 1).Ticks) / TimeSpan.TicksPerMinute);
         }
 
     }

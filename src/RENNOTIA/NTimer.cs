@@ -133,7 +133,7 @@ namespace RENNOTIA
             }
 
             // Integer division by 10^7 ticks per second drops part seconds, so 90.7 s gives 90.
-            AllTime = Convert.ToSingle((end.Ticks - start.Ticks) / 10000000);
+            AllTime = Convert.ToSingle((end.Ticks - start.Ticks) / TimeSpan.TicksPerSecond);
         }
         public System.DateTime StartTime
         {
