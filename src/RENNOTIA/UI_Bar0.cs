@@ -94,11 +94,7 @@ namespace RENNOTIA
                         _ani._duration = 0.30f;
                         _ani.AddRunAction(UpadateTween);
                         _ani._playStyle = Tween.PlayStyle.Once;
-                        _ani._animationCurve = new AnimationCurve(new Keyframe[2]
-                        {
-                            new Keyframe(0.0f, 0.0f, 2f, 2f),
-                            new Keyframe(1f, 1f, 0.0f, 0.0f)
-                        });
+                        _ani._animationCurve = OManager0.AniCurve.Type1;
                     }
                 }
             }
