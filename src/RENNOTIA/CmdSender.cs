@@ -30,8 +30,6 @@ namespace RENNOTIA
         /// </summary>
         public Dictionary<int, bool> Debugs;
         public Dictionary<int, bool> _runEventIDs;
-        public CmdSender()
-        { }
         public bool IsOK
         {
             get
@@ -119,8 +117,6 @@ namespace RENNOTIA
         /// 不发送任何消息
         /// </summary>
         public static Dictionary<int, bool> _noMsg_ErrID = new Dictionary<int, bool>();
-        public SCode()
-        { }
         public static void Init(Aio.OctetsStream o)
         {
             _data.Clear();
@@ -204,8 +200,6 @@ namespace RENNOTIA
     {
         public Dictionary<int, GArgsDataItem> _data = new Dictionary<int, GArgsDataItem>();
         List<int> _del = new List<int>();
-        public GArgsData()
-        { }
         public void Add(int key, params object[] args)
         {
             RemoveEndTime();
@@ -252,7 +246,5 @@ namespace RENNOTIA
         public int Key;
         public object[] Args;
         public long RemoveTime;
-        public GArgsDataItem()
-        { }
     }
 }

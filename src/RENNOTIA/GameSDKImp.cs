@@ -38,7 +38,7 @@ namespace RENNOTIA
             // The activity fetched here is the target of every RunApi call, so Init must run
             // before any of them.
             _javaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            _javaObj = (AndroidJavaObject)_javaClass.GetStatic<AndroidJavaObject>("currentActivity");
+            _javaObj = _javaClass.GetStatic<AndroidJavaObject>("currentActivity");
             GetIMEI();
         }
 

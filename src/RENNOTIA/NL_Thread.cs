@@ -15,9 +15,6 @@ namespace RENNOTIA
         /// </summary>
         static System.Threading.Timer _timer;
         public static NL_ThreadGroup _ioThread;
-        public NL_Thread()
-        {
-        }
         public static void Dispose()
         {
             if (_timer != null)

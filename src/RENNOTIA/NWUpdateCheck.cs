@@ -257,9 +257,9 @@ namespace RENNOTIA
             }
             if (wr.isDone)
             {
-                byte[] str = wr.downloadHandler.data;
+                byte[] data = wr.downloadHandler.data;
                 wr.Dispose();
-                endFn(str);
+                endFn(data);
                 yield break;
             }
 

@@ -97,7 +97,7 @@ namespace RENNOTIA
                 _lblSize.Active = false;
                 _lblNum.Active = false;
                 _lblNumDes.Active = false;
-                _lblDes.Active = true; ;
+                _lblDes.Active = true;
             }
             _lblDes.SetTextByKey(e, arg);
         }

@@ -100,9 +100,8 @@ namespace RENNOTIA {
             {
                 if(IsZero)return x;
 
-                var m = x;
                 var left = vertexs[0];
-                AddX(m - left.position.x);
+                AddX(x - left.position.x);
                 var right = vertexs[1];
                 return right.position.x;
             }
@@ -122,7 +121,6 @@ namespace RENNOTIA {
 
         public class LineVer {
             public List<FontVer> fonts = new List<FontVer>();//方向X正向
-            public LineVer() { }
 
             int dt;
 

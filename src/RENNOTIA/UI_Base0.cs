@@ -11,7 +11,6 @@ namespace RENNOTIA
         public GameObject _g = null;
         public Transform _t = null;
 
-        public UI_Base0() { }
 
         protected virtual void Init(Transform t)
         {

@@ -181,8 +181,7 @@ namespace RENNOTIA
                 return;
             }
             this._imgPath = imgPath;
-            string sPath = imgPath;
-            NRes.Load_Texture(sPath, (Texture2D e) => {
+            NRes.Load_Texture(imgPath, (Texture2D e) => {
                 if (this._imgPath != imgPath)
                 {
                     if (onEnd != null)
@@ -193,7 +192,7 @@ namespace RENNOTIA
                 }
                 if (e == null)
                 {
-                    Debug.LogError("图片不存在：" + sPath);
+                    Debug.LogError("图片不存在：" + imgPath);
                     if (onEnd != null)
                     {
                         onEnd();
