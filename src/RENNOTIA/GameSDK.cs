@@ -23,7 +23,6 @@ namespace RENNOTIA
             }
         }
 
-        static Action iq;
 
         public static void Init()
         {
