@@ -7,10 +7,6 @@ namespace SYSALIN
 {
     public class GD
     {
-        public GD()
-        {
-
-        }
         /// <summary>
         /// Stores msg as UTF-8, compressed with ZZip, then written as Base64 text. Any exception
         /// yields false rather than propagating.
@@ -20,9 +16,9 @@ namespace SYSALIN
             try
             {
                 byte[] b = ZZip.CompressByte(System.Text.Encoding.UTF8.GetBytes(msg));
-                string aa = ZBase64.ToSys(b);
-                var fo = ZTextFile.Write(p, aa);
-                return fo.IsSuccess;
+                string text = ZBase64.ToSys(b);
+                var result = ZTextFile.Write(p, text);
+                return result.IsSuccess;
             }
             catch (Exception)
             {
@@ -37,12 +33,12 @@ namespace SYSALIN
         {
             try
             {
-                var str2 = ZTextFile.ReadToEnd(p);
-                if (str2 == string.Empty)
-                    return str2;
-                byte[] bbb = ZBase64.FromSys(str2);
-                byte[] bb0 = ZZip.DecompressByte(bbb);
-                return System.Text.Encoding.UTF8.GetString(bb0);
+                var text = ZTextFile.ReadToEnd(p);
+                if (text == string.Empty)
+                    return text;
+                byte[] zipped = ZBase64.FromSys(text);
+                byte[] bytes = ZZip.DecompressByte(zipped);
+                return System.Text.Encoding.UTF8.GetString(bytes);
             }
             catch (Exception)
             {

@@ -16,17 +16,17 @@ namespace SYSALIN
             // The count comes straight from the stream; a negative value makes the List
             // constructor throw, and a large one allocates before any item is read.
             int size = file_stream.ReadInt32();
-            List<int> path = new List<int>(size);
+            List<int> list = new List<int>(size);
             for (int i = 0; i < size; i++)
-                path.Add(file_stream.ReadInt32());
-            return path;
+                list.Add(file_stream.ReadInt32());
+            return list;
         }
 
-        public static void WriteList_int(BinaryWriter file_stream, List<int> path)
+        public static void WriteList_int(BinaryWriter file_stream, List<int> list)
         {
-            file_stream.Write(path.Count);
-            for (int i = 0; i < path.Count; i++)
-                file_stream.Write(path[i]);
+            file_stream.Write(list.Count);
+            for (int i = 0; i < list.Count; i++)
+                file_stream.Write(list[i]);
         }
 
         #endregion
@@ -35,17 +35,17 @@ namespace SYSALIN
         public static List<long> ReadList_long(System.IO.BinaryReader file_stream)
         {
             int size = file_stream.ReadInt32();
-            List<long> path = new List<long>(size);
+            List<long> list = new List<long>(size);
             for (int i = 0; i < size; i++)
-                path.Add(file_stream.ReadInt64());
-            return path;
+                list.Add(file_stream.ReadInt64());
+            return list;
         }
 
-        public static void WriteList_long(BinaryWriter file_stream, List<long> path)
+        public static void WriteList_long(BinaryWriter file_stream, List<long> list)
         {
-            file_stream.Write(path.Count);
-            for (int i = 0; i < path.Count; i++)
-                file_stream.Write(path[i]);
+            file_stream.Write(list.Count);
+            for (int i = 0; i < list.Count; i++)
+                file_stream.Write(list[i]);
         }
 
         #endregion
@@ -54,17 +54,17 @@ namespace SYSALIN
         public static List<double> ReadList_double(System.IO.BinaryReader file_stream)
         {
             int size = file_stream.ReadInt32();
-            List<double> path = new List<double>(size);
+            List<double> list = new List<double>(size);
             for (int i = 0; i < size; i++)
-                path.Add(file_stream.ReadDouble());
-            return path;
+                list.Add(file_stream.ReadDouble());
+            return list;
         }
 
-        public static void WriteList_double(BinaryWriter file_stream, List<double> path)
+        public static void WriteList_double(BinaryWriter file_stream, List<double> list)
         {
-            file_stream.Write(path.Count);
-            for (int i = 0; i < path.Count; i++)
-                file_stream.Write(path[i]);
+            file_stream.Write(list.Count);
+            for (int i = 0; i < list.Count; i++)
+                file_stream.Write(list[i]);
         }
 
         #endregion
@@ -73,17 +73,17 @@ namespace SYSALIN
         public static List<float> ReadList_float(System.IO.BinaryReader file_stream)
         {
             int size = file_stream.ReadInt32();
-            List<float> path = new List<float>(size);
+            List<float> list = new List<float>(size);
             for (int i = 0; i < size; i++)
-                path.Add(file_stream.ReadSingle());
-            return path;
+                list.Add(file_stream.ReadSingle());
+            return list;
         }
 
-        public static void WriteList_float(BinaryWriter file_stream, List<float> path)
+        public static void WriteList_float(BinaryWriter file_stream, List<float> list)
         {
-            file_stream.Write(path.Count);
-            for (int i = 0; i < path.Count; i++)
-                file_stream.Write(path[i]);
+            file_stream.Write(list.Count);
+            for (int i = 0; i < list.Count; i++)
+                file_stream.Write(list[i]);
         }
 
         #endregion
@@ -92,18 +92,18 @@ namespace SYSALIN
         public static List<string> ReadList_string(System.IO.BinaryReader file_stream)
         {
             int size = file_stream.ReadInt32();
-            List<string> path = new List<string>(size);
+            List<string> list = new List<string>(size);
             for (int i = 0; i < size; i++)
-                path.Add(file_stream.ReadString());
-            return path;
+                list.Add(file_stream.ReadString());
+            return list;
         }
 
-        public static void WriteList_string(BinaryWriter file_stream, List<string> path)
+        public static void WriteList_string(BinaryWriter file_stream, List<string> list)
         {
-            file_stream.Write(path.Count);
+            file_stream.Write(list.Count);
             // BinaryWriter throws on a null string, so no item may be null.
-            for (int i = 0; i < path.Count; i++)
-                file_stream.Write(path[i]);
+            for (int i = 0; i < list.Count; i++)
+                file_stream.Write(list[i]);
         }
 
         #endregion
@@ -116,24 +116,24 @@ namespace SYSALIN
         public static List<ZRow<int, int>> ReadList_NN(System.IO.BinaryReader file_stream)
         {
             int size = file_stream.ReadInt32();
-            List<ZRow<int, int>> path = new List<ZRow<int, int>>(size);
+            List<ZRow<int, int>> list = new List<ZRow<int, int>>(size);
             for (int i = 0; i < size; i++)
             {
                 ZRow<int, int> row = new ZRow<int, int>();
                 row.K = file_stream.ReadInt32();
                 row.V = file_stream.ReadInt32();
-                path.Add(row);
+                list.Add(row);
             }
 
-            return path;
+            return list;
         }
 
-        public static void WriteList_NN(BinaryWriter file_stream, List<ZRow<int, int>> path)
+        public static void WriteList_NN(BinaryWriter file_stream, List<ZRow<int, int>> list)
         {
-            file_stream.Write(path.Count);
-            for (int i = 0; i < path.Count; i++)
+            file_stream.Write(list.Count);
+            for (int i = 0; i < list.Count; i++)
             {
-                ZRow<int, int> row = path[i];
+                ZRow<int, int> row = list[i];
                 file_stream.Write(row.K);
                 file_stream.Write(row.V);
             }
@@ -142,24 +142,24 @@ namespace SYSALIN
         public static List<ZRow<int, float>> ReadList_NF(System.IO.BinaryReader file_stream)
         {
             int size = file_stream.ReadInt32();
-            List<ZRow<int, float>> path = new List<ZRow<int, float>>(size);
+            List<ZRow<int, float>> list = new List<ZRow<int, float>>(size);
             for (int i = 0; i < size; i++)
             {
                 ZRow<int, float> row = new ZRow<int, float>();
                 row.K = file_stream.ReadInt32();
                 row.V = file_stream.ReadSingle();
-                path.Add(row);
+                list.Add(row);
             }
 
-            return path;
+            return list;
         }
 
-        public static void WriteList_NF(BinaryWriter file_stream, List<ZRow<int, float>> path)
+        public static void WriteList_NF(BinaryWriter file_stream, List<ZRow<int, float>> list)
         {
-            file_stream.Write(path.Count);
-            for (int i = 0; i < path.Count; i++)
+            file_stream.Write(list.Count);
+            for (int i = 0; i < list.Count; i++)
             {
-                ZRow<int, float> row = path[i];
+                ZRow<int, float> row = list[i];
                 file_stream.Write(row.K);
                 file_stream.Write(row.V);
             }
@@ -168,24 +168,24 @@ namespace SYSALIN
         public static List<ZRow<int, string>> ReadList_NS(System.IO.BinaryReader file_stream)
         {
             int size = file_stream.ReadInt32();
-            List<ZRow<int, string>> path = new List<ZRow<int, string>>(size);
+            List<ZRow<int, string>> list = new List<ZRow<int, string>>(size);
             for (int i = 0; i < size; i++)
             {
                 ZRow<int, string> row = new ZRow<int, string>();
                 row.K = file_stream.ReadInt32();
                 row.V = file_stream.ReadString();
-                path.Add(row);
+                list.Add(row);
             }
 
-            return path;
+            return list;
         }
 
-        public static void WriteList_NS(BinaryWriter file_stream, List<ZRow<int, string>> path)
+        public static void WriteList_NS(BinaryWriter file_stream, List<ZRow<int, string>> list)
         {
-            file_stream.Write(path.Count);
-            for (int i = 0; i < path.Count; i++)
+            file_stream.Write(list.Count);
+            for (int i = 0; i < list.Count; i++)
             {
-                ZRow<int, string> row = path[i];
+                ZRow<int, string> row = list[i];
                 file_stream.Write(row.K);
                 file_stream.Write(row.V);
             }
@@ -200,25 +200,25 @@ namespace SYSALIN
         public static List<ZRow<int, int, int>> ReadList_NNN(System.IO.BinaryReader file_stream)
         {
             int size = file_stream.ReadInt32();
-            List<ZRow<int, int, int>> path = new List<ZRow<int, int, int>>(size);
+            List<ZRow<int, int, int>> list = new List<ZRow<int, int, int>>(size);
             for (int i = 0; i < size; i++)
             {
                 ZRow<int, int, int> row = new ZRow<int, int, int>();
                 row.K = file_stream.ReadInt32();
                 row.V = file_stream.ReadInt32();
                 row.V2 = file_stream.ReadInt32();
-                path.Add(row);
+                list.Add(row);
             }
 
-            return path;
+            return list;
         }
 
-        public static void WriteList_NNN(BinaryWriter file_stream, List<ZRow<int, int, int>> path)
+        public static void WriteList_NNN(BinaryWriter file_stream, List<ZRow<int, int, int>> list)
         {
-            file_stream.Write(path.Count);
-            for (int i = 0; i < path.Count; i++)
+            file_stream.Write(list.Count);
+            for (int i = 0; i < list.Count; i++)
             {
-                ZRow<int, int, int> row = path[i];
+                ZRow<int, int, int> row = list[i];
                 file_stream.Write(row.K);
                 file_stream.Write(row.V);
                 file_stream.Write(row.V2);
@@ -228,24 +228,24 @@ namespace SYSALIN
         public static List<ZRow<int, double>> ReadList_ND(System.IO.BinaryReader file_stream)
         {
             int size = file_stream.ReadInt32();
-            List<ZRow<int, double>> path = new List<ZRow<int, double>>(size);
+            List<ZRow<int, double>> list = new List<ZRow<int, double>>(size);
             for (int i = 0; i < size; i++)
             {
                 ZRow<int, double> row = new ZRow<int, double>();
                 row.K = file_stream.ReadInt32();
                 row.V = file_stream.ReadDouble();
-                path.Add(row);
+                list.Add(row);
             }
 
-            return path;
+            return list;
         }
 
-        public static void WriteList_ND(BinaryWriter file_stream, List<ZRow<int, double>> path)
+        public static void WriteList_ND(BinaryWriter file_stream, List<ZRow<int, double>> list)
         {
-            file_stream.Write(path.Count);
-            for (int i = 0; i < path.Count; i++)
+            file_stream.Write(list.Count);
+            for (int i = 0; i < list.Count; i++)
             {
-                ZRow<int, double> row = path[i];
+                ZRow<int, double> row = list[i];
                 file_stream.Write(row.K);
                 file_stream.Write(row.V);
             }
@@ -254,25 +254,25 @@ namespace SYSALIN
         public static List<ZRow<double, double, double>> ReadList_DDD(System.IO.BinaryReader file_stream)
         {
             int size = file_stream.ReadInt32();
-            List<ZRow<double, double, double>> path = new List<ZRow<double, double, double>>(size);
+            List<ZRow<double, double, double>> list = new List<ZRow<double, double, double>>(size);
             for (int i = 0; i < size; i++)
             {
                 ZRow<double, double, double> row = new ZRow<double, double, double>();
                 row.K = file_stream.ReadDouble();
                 row.V = file_stream.ReadDouble();
                 row.V2 = file_stream.ReadDouble();
-                path.Add(row);
+                list.Add(row);
             }
 
-            return path;
+            return list;
         }
 
-        public static void WriteList_DDD(BinaryWriter file_stream, List<ZRow<double, double, double>> path)
+        public static void WriteList_DDD(BinaryWriter file_stream, List<ZRow<double, double, double>> list)
         {
-            file_stream.Write(path.Count);
-            for (int i = 0; i < path.Count; i++)
+            file_stream.Write(list.Count);
+            for (int i = 0; i < list.Count; i++)
             {
-                ZRow<double, double, double> row = path[i];
+                ZRow<double, double, double> row = list[i];
                 file_stream.Write(row.K);
                 file_stream.Write(row.V);
                 file_stream.Write(row.V2);
