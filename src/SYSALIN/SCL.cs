@@ -174,61 +174,54 @@ namespace SYSALIN
         public IMethod GetRun_Static(string fullname, string methodName, Type[] argTypes = null)
         {
             //获取需要执行的类
-            var t3 = _app.GetType(fullname);
+            var type = _app.GetType(fullname);
             // Overloads are matched by parameter count only; argTypes contributes just its length,
             // and null counts as zero.
             var len = argTypes == null ? 0 : argTypes.Length;
-            var v3 = t3.GetMethod(methodName, len, false);
-            return v3;
+            return type.GetMethod(methodName, len, false);
         }
 
         public IMethod GetRun_Static(IType classType, string methodName, Type[] argTypes = null)
         {
             var len = argTypes == null ? 0 : argTypes.Length;
-            var v3 = classType.GetMethod(methodName, len, false);
-            return v3;
+            return classType.GetMethod(methodName, len, false);
         }
 
         public object Run_Static(string fullname, string methodName, Type[] argTypes = null, object[] args = null)
         {
             //获取需要执行的类
-            var t3 = _app.GetType(fullname);
+            var type = _app.GetType(fullname);
             var len = argTypes == null ? 0 : argTypes.Length;
-            var v3 = t3.GetMethod(methodName, len, false);
+            var method = type.GetMethod(methodName, len, false);
             //执行该函数，参数作为数组，依次写在后面
-            var ret = _app.Invoke(v3, null, args);
-            return ret;
+            return _app.Invoke(method, null, args);
         }
         /// <summary>
         /// argN is the parameter count used to pick the overload.
         /// </summary>
         public object Run_Static(IType classType, string methodName, int argN, object[] args = null)
         {
-            var v3 = classType.GetMethod(methodName, argN, false);
-            var ret = _app.Invoke(v3, null, args);
-            return ret;
+            var method = classType.GetMethod(methodName, argN, false);
+            return _app.Invoke(method, null, args);
         }
         public object Run_Static(IType classType, string methodName, Type[] argTypes = null, object[] args = null)
         {
             var len = argTypes == null ? 0 : argTypes.Length;
-            var v3 = classType.GetMethod(methodName, len, false);
-            var ret = _app.Invoke(v3, null, args);
-            return ret;
+            var method = classType.GetMethod(methodName, len, false);
+            return _app.Invoke(method, null, args);
         }
 
         public object Run_Static(object context, IType classType, string methodName, Type[] argTypes = null, object[] args = null)
         {
             var len = argTypes == null ? 0 : argTypes.Length;
-            var v3 = classType.GetMethod(methodName, len, false);
-            var ret = _app.Invoke(v3, null, args);
-            return ret;
+            var method = classType.GetMethod(methodName, len, false);
+            return _app.Invoke(method, null, args);
         }
 
         public object Run_Static(IMethod r, object[] args = null)
         {
             //执行该函数，参数作为数组，依次写在后面
-            var ret = _app.Invoke(r, null, args);
-            return ret;
+            return _app.Invoke(r, null, args);
         }
 
         //创建一个类的新实例
@@ -236,22 +229,19 @@ namespace SYSALIN
         {
             // classType must be an ILType; any other IType makes the cast yield null and the call
             // throw.
-            var ins = (classType as ILType).Instantiate(true);
-            return ins;
+            return (classType as ILType).Instantiate(true);
         }
 
         public object Run(IType classType, object newClass, string methodName, Type[] argTypes = null, object[] args = null)
         {
             var len = argTypes == null ? 0 : argTypes.Length;
-            var v3 = classType.GetMethod(methodName, len, false);
+            var method = classType.GetMethod(methodName, len, false);
             //执行该函数，参数作为数组，依次写在后面
-            var ret = _app.Invoke(v3, newClass, args);
-            return ret;
+            return _app.Invoke(method, newClass, args);
         }
         public IMethod GetRun(IType classType, string methodName, int argN = 0)
         {
-            var v3 = classType.GetMethod(methodName, argN, false);
-            return v3;
+            return classType.GetMethod(methodName, argN, false);
         }
         /// <summary>
         /// A null newClass invokes the method without an instance.
