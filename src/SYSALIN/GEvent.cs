@@ -13,9 +13,6 @@ namespace SYSALIN
         /// </summary>
         public GEventRun _event;
         public RENNOTIA.CmdSender _cmd;
-        public GEvent()
-        {
-        }
         /// <summary>
         /// 事件的ID
         /// </summary>

@@ -29,9 +29,6 @@ namespace SYSALIN
         /// <summary>
         /// 线程里与主线程有冲突的地方,需要用事件转发到主线程里去
         /// </summary>
-        public GEventM()
-        {
-        }
         public static GEventM I
         {
             get

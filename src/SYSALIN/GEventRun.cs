@@ -24,9 +24,6 @@ namespace SYSALIN
         /// 执行的参数
         /// </summary>
         public object[] _runArgs;
-        public GEventRun()
-        {
-        }
         /// <summary>
         /// 事件是整形EventID时返回真
         /// </summary>

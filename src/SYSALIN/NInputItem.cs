@@ -9,10 +9,6 @@ namespace SYSALIN
         public string _key;
         public System.Action _fn;
 
-        public NInputItem()
-        {
-        }
-
         /// <summary>
         /// 返回是否break
         /// </summary>

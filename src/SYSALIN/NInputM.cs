@@ -7,10 +7,6 @@ namespace SYSALIN
     {
         public static List<NInput> _data = new List<NInput>();
 
-        public NInputM()
-        {
-        }
-
         public void Clear()
         {
             _data.Clear();

@@ -23,9 +23,6 @@ namespace SYSALIN
         public UnityEngine.Object _dataU;
         public Action<NL_Info> _onEnd;
         public Action<NL_Info> _onLoadItemEnd;
-        public NL_Info()
-        {
-        }
         public void Clear()
         {
             _path = null;

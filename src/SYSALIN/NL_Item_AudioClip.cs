@@ -7,9 +7,6 @@ namespace SYSALIN
 {
     public class NL_Item_AudioClip : NL_Item
     {
-        public NL_Item_AudioClip()
-        {
-        }
         protected override System.Collections.IEnumerator Load_Resources()
         {
             try

@@ -5,9 +5,6 @@ namespace SYSALIN
 {
     public class NL_Item_Bytes : NL_Item
     {
-        public NL_Item_Bytes()
-        {
-        }
         protected override System.Collections.IEnumerator Load_Resources()
         {
             try

@@ -5,9 +5,6 @@ namespace SYSALIN
 {
     public class NL_Item_GameObject : NL_Item
     {
-        public NL_Item_GameObject()
-        {
-        }
         protected override System.Collections.IEnumerator Load_Resources()
         {
                 _d._dataU = Resources.Load<GameObject>(_d._fullPath_sys);

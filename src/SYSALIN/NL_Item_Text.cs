@@ -5,9 +5,6 @@ namespace SYSALIN
 {
     public class NL_Item_Text : NL_Item
     {
-        public NL_Item_Text()
-        {
-        }
         protected override System.Collections.IEnumerator Load_Resources()
         {
             try{

@@ -5,9 +5,6 @@ namespace SYSALIN
 {
     public class NL_Item_Texture:NL_Item
     {
-        public NL_Item_Texture()
-        {
-        }
         protected override System.Collections.IEnumerator Load_Resources()
         {
             try

@@ -9,10 +9,6 @@ namespace SYSALIN
     public class NOnline
     {
         public static float _time = 0;//到期时间
-        static Action lb;
-        public NOnline()
-        {
-        }
         /// <summary>
         /// 重置上计时
         /// </summary>

@@ -9,9 +9,6 @@ namespace SYSALIN
     public class NL_Item
     {
         public NL_Info _d;
-        public NL_Item()
-        {
-        }
         /// <summary>
         /// 加载完毕直接调用
         /// </summary>
@@ -125,9 +122,6 @@ namespace SYSALIN
     //unity5.5 编辑显示
     public class NL_Item_AB : NL_Item
     {
-        public NL_Item_AB()
-        {
-        }
         protected override System.Collections.IEnumerator Load_Resources()
         {
             // Asset bundles cannot come from Resources, so this path fails at once.

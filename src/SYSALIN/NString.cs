@@ -5,10 +5,6 @@ namespace SYSALIN
     /// </summary>
     public class NString
     {
-        public NString()
-        {
-
-        }
 
         public static bool HasCN(string s)
         {

@@ -4,10 +4,6 @@ namespace SYSALIN
 {
     public class NXmlNode
     {
-        public NXmlNode()
-        {
-
-        }
         /// <summary>
         /// A missing attribute leaves e as passed in, so the caller's initial value acts as the
         /// default. Present but malformed text makes Convert throw.
