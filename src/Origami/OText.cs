@@ -109,7 +109,7 @@ namespace Origami
         /// <summary>
         /// Text属性
         /// </summary>
-        public new string Text
+        public string Text
         {
             get { return m_Text; }
             set
