@@ -21,7 +21,7 @@ namespace SYSALIN
         /// 施加速度， 如果有配此属性，则多块动作会衔接
         /// </summary>
         public float speed = -1;
-        public new static UD_Item_move ToInfo(XmlNode c, UD_Action e)
+        public static UD_Item_move ToInfo(XmlNode c, UD_Action e)
         {
             UD_Item_move a = new UD_Item_move();
             a.type = UD_Item_Type.move;
@@ -39,7 +39,7 @@ namespace SYSALIN
             if (a.speed > 0) {
                 a._moveTime = a.move / a.speed;
             } else {
-                a._moveTime = (a.frameE - a.frameS) / 30f;
+                a._moveTime = (a.frameE - a.frameS) / UD_Action.ANIMATOR_FRAME_RATE;
             }
             return a;
         }

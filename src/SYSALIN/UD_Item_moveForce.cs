@@ -18,7 +18,7 @@ namespace SYSALIN
         public float _moveTime;
         public int frameS = -1;
         public int frameE = 10000;
-        public new static UD_Item_moveForce ToInfo(XmlNode c, UD_Action e)
+        public static UD_Item_moveForce ToInfo(XmlNode c, UD_Action e)
         {
             UD_Item_moveForce a = new UD_Item_moveForce();
             // Tagged with the same type as a plain move.
@@ -30,7 +30,7 @@ namespace SYSALIN
             a.move = Convert.ToSingle(c.Attributes["move"].Value.Trim(), CultureInfo.InvariantCulture);
             a.time = a.frameS * 1f / e.frameTotal;
             // Duration counts frames at 30 per second, e.g. frames 10 to 25 give 0.5 s.
-            a._moveTime = (a.frameE - a.frameS) / 30f;
+            a._moveTime = (a.frameE - a.frameS) / UD_Action.ANIMATOR_FRAME_RATE;
             return a;
         }
     }
