@@ -41,7 +41,7 @@ namespace SYSALIN
         /// 持续伤害时间
         /// </summary>
         public float duration = 0;
-        public new static UD_Item_attack ToInfo(XmlNode c, UD_Action e)
+        public static UD_Item_attack ToInfo(XmlNode c, UD_Action e)
         {
             UD_Item_attack a = new UD_Item_attack();
             a.type = UD_Item_Type.attack;

@@ -16,7 +16,7 @@ namespace SYSALIN
         /// 延迟时间 -1为特效自己时间控制
         /// </summary>
         public float delayTime = -1;
-        public new static UD_Item_effect ToInfo(XmlNode c, UD_Action e)
+        public static UD_Item_effect ToInfo(XmlNode c, UD_Action e)
         {
             UD_Item_effect a = new UD_Item_effect();
             a.type = UD_Item_Type.effect;

@@ -8,7 +8,7 @@ namespace SYSALIN
     public class UD_Item_ex : UD_Item_Base
     {
         public XmlNode _cData;
-        public new static UD_Item_ex ToInfo(XmlNode c, UD_Action e)
+        public static UD_Item_ex ToInfo(XmlNode c, UD_Action e)
         {
             UD_Item_ex a = new UD_Item_ex();
             a.type = UD_Item_Type.ex;

@@ -10,7 +10,7 @@ namespace SYSALIN
     public class UD_Item_hideArm : UD_Item_Base
     {
         public int arm;
-        public new static UD_Item_hideArm ToInfo(XmlNode c, UD_Action e)
+        public static UD_Item_hideArm ToInfo(XmlNode c, UD_Action e)
         {
             UD_Item_hideArm a = new UD_Item_hideArm();
             a.type = UD_Item_Type.hideArm;

@@ -60,7 +60,7 @@ namespace SYSALIN
         /// 子弹速度
         /// </summary>
         public float speed = 0;
-        public new static UD_Item_hit ToInfo(XmlNode c, UD_Action e)
+        public static UD_Item_hit ToInfo(XmlNode c, UD_Action e)
         {
             UD_Item_hit a = new UD_Item_hit();
             a.type = UD_Item_Type.hit;

@@ -55,7 +55,7 @@ namespace SYSALIN
         /// 数量
         /// </summary>
         public int arrowNum = 1;
-        public new static UD_Item_shot ToInfo(XmlNode c, UD_Action e)
+        public static UD_Item_shot ToInfo(XmlNode c, UD_Action e)
         {
             UD_Item_shot a = new UD_Item_shot();
             a.type = UD_Item_Type.shot;

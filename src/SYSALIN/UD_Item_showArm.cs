@@ -10,7 +10,7 @@ namespace SYSALIN
     public class UD_Item_showArm : UD_Item_Base
     {
         public int arm;
-        public new static UD_Item_showArm ToInfo(XmlNode c, UD_Action e)
+        public static UD_Item_showArm ToInfo(XmlNode c, UD_Action e)
         {
             UD_Item_showArm a = new UD_Item_showArm();
             a.type = UD_Item_Type.showArm;
