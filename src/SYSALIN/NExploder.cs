@@ -6,10 +6,6 @@ namespace SYSALIN
     {
         static NExploder I = null;
         Transform _t;
-        public NExploder()
-        {
-
-        }
         void Awake()
         {
             I = this;

@@ -16,10 +16,6 @@ namespace SYSALIN
         private int _key_RecycleID;
         private GameObject _g;
 
-        public NRecycleMe()
-        {
-        }
-
         public static void Dispose()
         {
             _temp = null;

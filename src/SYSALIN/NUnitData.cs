@@ -39,8 +39,6 @@ namespace SYSALIN
             Debug.LogError(string.Format("{0} 未配置攻击距离,AcID = {1}", _name, e));
             return _attackRange;
         }
-        public NUnitData()
-        { }
         //获得角色移动速度：角色m每1s移动距离
         public float GetMoveSpeed()
         {
@@ -102,7 +100,7 @@ namespace SYSALIN
             XmlNodeList nxs = x.SelectSingleNode("/Root/Actions").ChildNodes;
             for (int i = 0; i < nxs.Count; i++)
             {
-                XmlNode nx = nxs[i] as XmlNode;
+                XmlNode nx = nxs[i];
                 UD_Action act = SYSALIN.UD_Action.ToInfo(nx);
                 if (act != null && string.IsNullOrEmpty(act.clip))
                 {
@@ -120,7 +118,7 @@ namespace SYSALIN
                 nxs = node.ChildNodes;
                 for (int i = 0; i < nxs.Count; i++)
                 {
-                    XmlNode nx = nxs[i] as XmlNode;
+                    XmlNode nx = nxs[i];
                     if (nx.Attributes != null)
                     {
                         string sactiveName = nx.Attributes["name"].Value.Trim();
@@ -143,7 +141,7 @@ namespace SYSALIN
                 nxs = node.ChildNodes;
                 for (int i = 0; i < nxs.Count; i++)
                 {
-                    XmlNode nx = nxs[i] as XmlNode;
+                    XmlNode nx = nxs[i];
                     if (nx.Attributes != null)
                     {
                         string sactiveName = nx.Attributes["name"].Value.Trim();
@@ -165,7 +163,7 @@ namespace SYSALIN
                 nxs = node.ChildNodes;
                 for (int i = 0; i < nxs.Count; i++)
                 {
-                    XmlNode nx = nxs[i] as XmlNode;
+                    XmlNode nx = nxs[i];
                     if (nx.Attributes != null)
                     {
                         string sactiveName = nx.Attributes["name"].Value.Trim();
@@ -187,7 +185,7 @@ namespace SYSALIN
                 nxs = node.ChildNodes;
                 for (int i = 0; i < nxs.Count; i++)
                 {
-                    XmlNode nx = nxs[i] as XmlNode;
+                    XmlNode nx = nxs[i];
                     if (nx.Attributes != null)
                     {
                         string sactiveName = nx.Attributes["name"].Value.Trim();
@@ -207,7 +205,7 @@ namespace SYSALIN
             nxs = x.SelectSingleNode("/Root/Infos").ChildNodes;
             for (int i = 0; i < nxs.Count; i++)
             {
-                XmlNode nx = nxs[i] as XmlNode;
+                XmlNode nx = nxs[i];
                 switch (nx.Name)
                 {
                     case "MoveSpeed":
@@ -256,8 +254,6 @@ namespace SYSALIN
     public class NUnitDataM
     {
         public static Dictionary<string, NUnitData> _data = new Dictionary<string, NUnitData>();
-        public NUnitDataM()
-        { }
         public static void Dispose()
         {
             _data.Clear();

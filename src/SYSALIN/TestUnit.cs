@@ -10,11 +10,6 @@ namespace SYSALIN
         public int _unit1 = 10001;
         public int _unit2 = 10001;
 
-        public TestUnit()
-        {
-
-        }
-
         /// <summary>
         /// The most recently woken instance becomes I.
         /// </summary>

@@ -12,8 +12,6 @@ namespace SYSALIN
     public class UD_AC
     {
         public Dictionary<string, UD_Action> _data = new Dictionary<string, UD_Action>();
-        public UD_AC()
-        { }
         public static void GetE(string name, Action<UD_AC> endFn)
         {
             UD_AC udAC;
@@ -65,7 +63,7 @@ namespace SYSALIN
             XmlNodeList nxs = x.SelectSingleNode("/Root/Actions").ChildNodes;
             for (int i = 0; i < nxs.Count; i++)
             {
-                XmlNode nx = nxs[i] as XmlNode;
+                XmlNode nx = nxs[i];
                 UD_Action act = SYSALIN.UD_Action.ToInfo(nx);
                 if (act != null)
                 {
@@ -82,8 +80,6 @@ namespace SYSALIN
     public class UD_AC_M
     {
         public static Dictionary<string, UD_AC> _data = new Dictionary<string, UD_AC>();
-        public UD_AC_M()
-        { }
         public static void Dispose()
         {
             _data.Clear();

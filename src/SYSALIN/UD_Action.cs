@@ -25,9 +25,6 @@ namespace SYSALIN
         public List<UD_Item_Base> _data;
         public bool IsInitDatas = false;//是否初始化_data
 
-        public UD_Action()
-        { }
-
         public static UD_Action ToInfo(XmlNode e)
         {
             UD_Action r = new UD_Action();
@@ -123,7 +120,7 @@ namespace SYSALIN
             XmlNodeList nxs = e.ChildNodes;
             for (int i = 0; i < nxs.Count; i++)
             {
-                XmlNode nx = nxs[i] as XmlNode;
+                XmlNode nx = nxs[i];
                 if (nx.Attributes == null)
                 {
                     continue;
@@ -180,8 +177,6 @@ namespace SYSALIN
     public class UD_VALRETEC
     {
         public static Dictionary<string, BehaviorDesigner.Runtime.ExternalBehaviorTree> _data = new Dictionary<string, BehaviorDesigner.Runtime.ExternalBehaviorTree>();
-        public UD_VALRETEC()
-        { }
         public static void Dispose()
         {
             _data.Clear();
@@ -223,8 +218,6 @@ namespace SYSALIN
     {
         public const float ANIMATOR_FRAME_RATE = 30;
         public static Dictionary<string, AnimationClip> _data = new Dictionary<string, AnimationClip>();
-        public UD_Clip()
-        { }
         public static void Dispose()
         {
             _data.Clear();
