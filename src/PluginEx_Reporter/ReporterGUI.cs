@@ -6,10 +6,6 @@ namespace PluginEx_Reporter
     public class ReporterGUI : MonoBehaviour
     {
         Reporter reporter;
-        public ReporterGUI()
-        {
-
-        }
 
         /// <summary>
         /// Reporter must sit on the same GameObject, because OnGUI forwards every GUI event to it.

@@ -5,8 +5,6 @@ namespace client
 {
     public sealed class Coderclient
     {
-
-        public Coderclient() { }
         public static void RegisterAll(Aio.Coder coder)
         {
         }
